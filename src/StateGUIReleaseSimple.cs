@@ -42,7 +42,7 @@ public class StateGUIReleaseSimple : StateGUI, IManualOperationCallback, INotify
                 stock.UndoEnabled = false;
             }
 
-            m_stateManager.StatusBarText = StringTable.GetString("ArchivingRunning");
+            m_stateManager.StatusBarText = Clients.CommonLibrary.StringTable.GetString("ArchivingRunning");
             // Handle creates the window handle here; Finished needs it to call BeginInvoke back
             // onto the UI thread.
             profile.ExecuteRelease(selection, indexingValues, Handle, this);
