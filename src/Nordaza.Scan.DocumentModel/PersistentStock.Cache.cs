@@ -1,0 +1,215 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.Globalization;
+using System.IO;
+using System.Xml;
+using Nordaza.XImaging;
+
+namespace Nordaza.Scan.DocumentModel
+{
+    /// <summary>
+    /// The cache folder: batch.xml (documents, pages, groups, attributes, scan page ids) and one
+    /// PNG per page image (plus the raw bytes when the page keeps them).
+    /// </summary>
+    public partial class PersistentStock
+    {
+        #region Constants
+        private const string BatchFileName = "batch.xml";
+        private const string PageFilePrefix = "page";
+        #endregion
+
+        #region Properties
+        /// <summary>
+        /// The folder Save writes the batch to.
+        /// </summary>
+        public string CacheFolder
+        {
+            get { return m_cacheFolder; }
+            set { m_cacheFolder = value; }
+        }
+
+        private static string DefaultCacheFolder
+        {
+            get
+            {
+                return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
+                    "Nordaza", "Scan", "Cache");
+            }
+        }
+        #endregion
+
+        #region Methods
+        /// <summary>
+        /// Writes the batch to the cache folder (at shutdown). The new page files are written
+        /// first and batch.xml replaced last, so a failed save leaves the previous batch.
+        /// </summary>
+        public void Save()
+        {
+            string folder = m_cacheFolder;
+            Directory.CreateDirectory(folder);
+            string stamp = DateTime.UtcNow.Ticks.ToString(CultureInfo.InvariantCulture);
+            List<string> written = new List<string>();
+            string batchPath = Path.Combine(folder, BatchFileName);
+            string newBatchPath = batchPath + ".new";
+
+            using (new StockReadLock(this))
+            {
+                XmlWriterSettings settings = new XmlWriterSettings();
+                settings.Indent = true;
+                using (XmlWriter writer = XmlWriter.Create(newBatchPath, settings))
+                {
+                    writer.WriteStartElement("Batch");
+                    foreach (Document doc in m_documents)
+                    {
+                        writer.WriteStartElement("Document");
+                        foreach (Page page in doc.PageList)
+                        {
+                            writer.WriteStartElement("Page");
+                            writer.WriteAttributeString("ScanPageId", page.ScanPageId.ToString(CultureInfo.InvariantCulture));
+                            if (page.Image != null && page.Image.Data != null)
+                            {
+                                XImage image = page.Image.Data;
+                                string name = PageFilePrefix + stamp + "_" + written.Count;
+                                using (Bitmap bitmap = image.ToBitmap())
+                                {
+                                    bitmap.Save(Path.Combine(folder, name + ".png"), ImageFormat.Png);
+                                }
+                                written.Add(name + ".png");
+                                writer.WriteAttributeString("Image", name + ".png");
+                                writer.WriteAttributeString("HorizontalResolution", image.HorizontalResolution.ToString(CultureInfo.InvariantCulture));
+                                writer.WriteAttributeString("VerticalResolution", image.VerticalResolution.ToString(CultureInfo.InvariantCulture));
+                                if (page.Image.RawBytes != null)
+                                {
+                                    File.WriteAllBytes(Path.Combine(folder, name + ".raw"), page.Image.RawBytes);
+                                    written.Add(name + ".raw");
+                                    writer.WriteAttributeString("Raw", name + ".raw");
+                                }
+                            }
+                            foreach (string group in page.Groups)
+                            {
+                                writer.WriteElementString("Group", group);
+                            }
+                            foreach (string name in page.AttributeNames)
+                            {
+                                WriteAttribute(writer, name, page[name]);
+                            }
+                            writer.WriteEndElement();
+                        }
+                        writer.WriteEndElement();
+                    }
+                    writer.WriteEndElement();
+                }
+            }
+
+            if (File.Exists(batchPath))
+            {
+                File.Delete(batchPath);
+            }
+            File.Move(newBatchPath, batchPath);
+            foreach (string path in Directory.GetFiles(folder, PageFilePrefix + "*"))
+            {
+                if (!written.Contains(Path.GetFileName(path)))
+                {
+                    File.Delete(path);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Binary attributes as base64, others (string, numbers, bool) as text with their type.
+        /// </summary>
+        private static void WriteAttribute(XmlWriter writer, string name, object value)
+        {
+            IAttrBinary binary = value as IAttrBinary;
+            if (binary == null && !(value is IConvertible))
+            {
+                return;
+            }
+            writer.WriteStartElement("Attribute");
+            writer.WriteAttributeString("Name", name);
+            if (binary != null)
+            {
+                writer.WriteAttributeString("Type", "binary");
+                if (binary.Data != null)
+                {
+                    writer.WriteString(Convert.ToBase64String(binary.Data));
+                }
+            }
+            else
+            {
+                writer.WriteAttributeString("Type", value.GetType().FullName);
+                writer.WriteString(Convert.ToString(value, CultureInfo.InvariantCulture));
+            }
+            writer.WriteEndElement();
+        }
+
+        /// <summary>
+        /// Reads the batch saved in the cache folder, if any (no undo step, no event).
+        /// </summary>
+        private void Load()
+        {
+            string batchPath = Path.Combine(m_cacheFolder, BatchFileName);
+            if (!File.Exists(batchPath))
+            {
+                return;
+            }
+            XmlDocument xml = new XmlDocument();
+            xml.Load(batchPath);
+            foreach (XmlElement docElement in xml.DocumentElement.SelectNodes("Document"))
+            {
+                IDocument doc = ((IStock)this).DocumentCreateAndAppend();
+                foreach (XmlElement pageElement in docElement.SelectNodes("Page"))
+                {
+                    IPage page = doc.PageCreateAndAppend();
+                    page.ScanPageId = int.Parse(pageElement.GetAttribute("ScanPageId"), CultureInfo.InvariantCulture);
+                    if (pageElement.HasAttribute("Image"))
+                    {
+                        page.Image = new AttrImage();
+                        if (pageElement.HasAttribute("Raw"))
+                        {
+                            page.Image.SetRawBytes(File.ReadAllBytes(Path.Combine(m_cacheFolder, pageElement.GetAttribute("Raw"))));
+                        }
+                        page.Image.Data = LoadImage(pageElement);
+                    }
+                    foreach (XmlElement groupElement in pageElement.SelectNodes("Group"))
+                    {
+                        page.AddToGroup(groupElement.InnerText);
+                    }
+                    foreach (XmlElement attributeElement in pageElement.SelectNodes("Attribute"))
+                    {
+                        string type = attributeElement.GetAttribute("Type");
+                        string text = attributeElement.InnerText;
+                        if (type == "binary")
+                        {
+                            AttrBinary binary = new AttrBinary();
+                            binary.Data = text.Length > 0 ? Convert.FromBase64String(text) : null;
+                            page[attributeElement.GetAttribute("Name")] = binary;
+                        }
+                        else
+                        {
+                            page[attributeElement.GetAttribute("Name")] =
+                                Convert.ChangeType(text, Type.GetType(type), CultureInfo.InvariantCulture);
+                        }
+                    }
+                }
+            }
+        }
+
+        private XImage LoadImage(XmlElement pageElement)
+        {
+            byte[] bytes = File.ReadAllBytes(Path.Combine(m_cacheFolder, pageElement.GetAttribute("Image")));
+            using (MemoryStream stream = new MemoryStream(bytes))
+            using (Bitmap bitmap = new Bitmap(stream))
+            {
+                // PNG does not keep the resolution on every platform.
+                bitmap.SetResolution(
+                    float.Parse(pageElement.GetAttribute("HorizontalResolution"), CultureInfo.InvariantCulture),
+                    float.Parse(pageElement.GetAttribute("VerticalResolution"), CultureInfo.InvariantCulture));
+                return new XImage(bitmap);
+            }
+        }
+        #endregion
+    }
+}
