@@ -8,21 +8,12 @@ using System.Windows.Forms;
 
 using System.Xml.Serialization;
 
-using System.Data.SqlClient;
-
-using IX = Nordaza.Imaging.Common;
-
 using Nordaza.Scan.App;
 using Nordaza.Scan.Security;
-using Nordaza.Scan.ScanCore.Core;
-using Nordaza.Scan.ScanCore.Queries;
 using Nordaza.Scan.ScanCore.Operations;
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.ScanView.Controls;
 using Nordaza.Scan.ScanProcessing;
 using Nordaza.Scan.ScanIndexing;
-using Nordaza.Scan.AppUtils;
-using Nordaza.OCR.Predictor;
 using Nordaza.Clients.CommonLibrary;
 using Nordaza.Clients.ConfigManager;
 
@@ -289,7 +280,7 @@ namespace Nordaza.Scan.App
 																													selection,
 																													m_profile, 
                                                                                                                     new IndexingValues((m_indexing != null) ? m_indexing.IndexValues : null, m_selection),
-                                                                                                                    previewEnabled});
+                                                                                                                    !previewEnabled});
 				}
 
 				return true;
@@ -876,7 +867,7 @@ namespace Nordaza.Scan.App
 					// default: change this in global configuration
 					try
 					{
-						IConfigNode root = new RegistryConfigNode(RegistryRoot.local_machine, "Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan");
+						IConfigNode root = new RegistryConfigNode(RegistryRoot.LocalMachine, "Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan");
 						long lResetGlobalFieldsWhenEmpty = root.GetLong("ResetGlobalFieldsWhenEmpty");
 
 						if (lResetGlobalFieldsWhenEmpty == 1)

@@ -10,9 +10,7 @@ using System.Diagnostics;
 
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.ScanProcessing;
-using Nordaza.Scan.Modules.BackgroundActivation;
 using Nordaza.Clients.CommonLibrary;
-using Nordaza.Scan.Security.ExportSecurity;
 using Nordaza.Scan.View;
 
 using Nordaza.Scan.ScanCore.Operations;

@@ -3,25 +3,13 @@ using System.Diagnostics;
 using System.Drawing.Printing;
 using System.Reflection;
 using System.Windows.Forms;
-using Nordaza.Indexing.BatchSettings;
-using Nordaza.Indexing.GUI;
-using Nordaza.Eas.Licensing;
-using Nordaza.Scan.Authorization;
-using Nordaza.Scan.ConfigManager;
-using Nordaza.Scan.ConfigManagerContainer;
 using Nordaza.Scan.DocumentModel;
-using Nordaza.Scan.Model;
 using Nordaza.Scan.ScanCore;
 using Nordaza.Scan.ScanCore.Operations;
 using Nordaza.Scan.ScanProcessing;
 using Nordaza.Scan.View;
 using Microsoft.Win32;
-using Nordaza.Scan.AreaManagement;
-using Nordaza.Utils.Serialization;
 using Nordaza.Scan.Security;
-using Nordaza.Scan.Licensing;
-using Nordaza.Architecture.Diagnostics;
-using Nordaza.Scan.ExportIntegration;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 
@@ -364,8 +352,8 @@ namespace Nordaza.Scan.App
                     m_stateManager.RemoveGlobalMenuCommands();
 
 
-                if (this.AppGlobals != null)
-                    this.AppGlobals.IndexSettings.Changed -= this.IndexSettingsChanged;
+                if (m_globals != null)
+                    m_globals.IndexSettings.Changed -= this.IndexSettingsChanged;
 
                 if (m_selection != null)
                 {

@@ -4,13 +4,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Nordaza.Clients.CommonLibrary;
-using Nordaza.Scan.App.Processing;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.Indexing;
 using Nordaza.Scan.ScanCore;
 using Nordaza.Scan.ScanCore.Operations;
 using Nordaza.Scan.ScanProcessing;
-using Nordaza.Scan.ScanProcessing.Services;
 using Nordaza.Scan.View;
 
 namespace Nordaza.Scan.App;

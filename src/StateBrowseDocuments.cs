@@ -10,8 +10,6 @@ using System.IO;
 using System.Windows.Forms;
 using Nordaza.Clients.CommonLibrary;
 using Nordaza.Clients.ConfigManager;
-using Nordaza.Scan.App.Configuration;
-using Nordaza.Scan.App.VacuumTrayControl;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.ScanCore;
 using Nordaza.Scan.ScanCore.Operations;

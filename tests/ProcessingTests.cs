@@ -406,10 +406,10 @@ namespace Nordaza.Scan.Tests
 		[Fact]
 		public void ProfileWithoutItsExportSubProfileHasNoExport()
 		{
-			Assert.Equal("Archive", Profile.ExportID);
+			Assert.Equal("archive", Profile.ExportID);
 			m_config.GetSubNode("Configuration").GetSubNode("Subprofiles").DeleteSubNode("Archiving");
 			Assert.Equal("(NULL)", Profile.ExportID);
-			Assert.Equal("Scanner", Profile.InputID);
+			Assert.Equal("scanner", Profile.InputID);
 		}
 	}
 }
