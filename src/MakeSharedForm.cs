@@ -130,12 +130,12 @@ namespace Nordaza.Scan.App
         {
             Trace.WriteLine( "Open ScanAdministration -SHARE", LOGSEV_INFO );
             ProcessStartInfo startInfo = new ProcessStartInfo();
-            // With shell execution, WorkingDirectory is where the relative FileName is looked up,
-            // so the tool must sit beside this assembly.
+            // The tool must sit beside this assembly; its full path is given, since Mono looks a
+            // relative FileName up in the current directory, not in WorkingDirectory.
             string processStartDirectory = Path.GetDirectoryName( Assembly.GetExecutingAssembly().Location );
 
             startInfo.WorkingDirectory = processStartDirectory;
-            startInfo.FileName = "ScanAdministration.exe";
+            startInfo.FileName = Path.Combine( processStartDirectory, "ScanAdministration.exe" );
             string cultureArgument = LocInfoUtil.GetCurrentCultureLCID();
             // The LCID is passed only when non-blank, so the tool can use the same UI culture,
             // e.g. "-SHARE -LCID " plus the value.
@@ -179,7 +179,7 @@ namespace Nordaza.Scan.App
             string processStartDirectory = Path.GetDirectoryName( Assembly.GetExecutingAssembly().Location );
 
             startInfo.WorkingDirectory = processStartDirectory;
-            startInfo.FileName = "ScanAdministration.exe";
+            startInfo.FileName = Path.Combine( processStartDirectory, "ScanAdministration.exe" );
             string cultureArgument = LocInfoUtil.GetCurrentCultureLCID();
             startInfo.Arguments = String.IsNullOrWhiteSpace( cultureArgument )
                                 ? "-REMOVESHARE"

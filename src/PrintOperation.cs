@@ -77,12 +77,14 @@ namespace Nordaza.Scan.App
 			pageBounds.Y = (float)(pageBounds.Top * g.DpiY) / 100F;
 			pageBounds.Width = (float)(pageBounds.Width * g.DpiX) / 100F;
 			pageBounds.Height = (float)(pageBounds.Height * g.DpiY) / 100F;
+			// Mono gives no printable area (an empty clip): the whole sheet is printable then.
+			RectangleF clip = g.VisibleClipBounds.IsEmpty ? new RectangleF(PointF.Empty, pageBounds.Size) : g.VisibleClipBounds;
 
 			// Half the difference between the full sheet and the printable clip is the hard margin
 			// on each side, so drawing at minus this offset places the image at the physical sheet
 			// corner.
-			float x = (pageBounds.Width - (float)g.VisibleClipBounds.Width) / 2f;
-			float y = (pageBounds.Height - (float)g.VisibleClipBounds.Height) / 2f;
+			float x = (pageBounds.Width - (float)clip.Width) / 2f;
+			float y = (pageBounds.Height - (float)clip.Height) / 2f;
 
 			Rectangle rectPage = new Rectangle(
 				(int)(-x),
@@ -92,8 +94,8 @@ namespace Nordaza.Scan.App
 			Rectangle viewBounds = new Rectangle(
 				0,
 				0,
-				(int)g.VisibleClipBounds.Width,
-				(int)g.VisibleClipBounds.Height);
+				(int)clip.Width,
+				(int)clip.Height);
 		
 			Rectangle rectDraw;
 			Point offset;
@@ -147,8 +149,8 @@ namespace Nordaza.Scan.App
 						{
 							// Printable area in inches, taken as clip pixels divided by the
 							// printer resolution.
-							printerResWidth = ((double)g.VisibleClipBounds.Width / e.PageSettings.PrinterResolution.X);
-							printerResHeight = ((double)g.VisibleClipBounds.Height / e.PageSettings.PrinterResolution.Y);
+							printerResWidth = ((double)clip.Width / e.PageSettings.PrinterResolution.X);
+							printerResHeight = ((double)clip.Height / e.PageSettings.PrinterResolution.Y);
 						}
 						// Image size in inches from its pixel count and its own resolution,
 						// compared with the paper size in inches.

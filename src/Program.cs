@@ -16,6 +16,8 @@ namespace Nordaza.Scan.App
 		{
 			Application.EnableVisualStyles();
 			Application.SetCompatibleTextRenderingDefault(false);
+			if (Type.GetType("Mono.Runtime") != null)
+				Application.AddMessageFilter(new HelpKeyFilter());
 
 			AppGlobals globals = new ScanGlobals();
 			StateManager stateManager = new StateManager(globals);

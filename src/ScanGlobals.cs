@@ -52,12 +52,13 @@ namespace Nordaza.Scan.App
 		}
 
 		/// <summary>
-		/// Constructor; fills an empty machine configuration with the default configuration
-		/// before the base class reads it.
+		/// Constructor; fills an empty machine configuration with the default configuration after
+		/// the base class offered a newer shared one (which may hold no profiles either).
 		/// </summary>
 		private ScanGlobals(IConfigNode machineMachineConfig, IConfigNode machineConfig, IConfigNode userConfig)
-			: base(machineMachineConfig, FillDefaultConfiguration(machineConfig), userConfig)
+			: base(machineMachineConfig, machineConfig, userConfig)
 		{
+			FillDefaultConfiguration(machineConfig);
 			m_processingCore = new ProcessingCore(machineConfig);
 			HtmlHelpWrapper.HelpFile = HelpFilePath;
 		}

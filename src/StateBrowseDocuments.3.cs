@@ -432,11 +432,13 @@ namespace Nordaza.Scan.App
             // The form is enabled again before focusing, because a control on a disabled form
             // cannot take focus.
             Enabled = true;
+            toolStripContainer1.TopToolStripPanel.Enabled = !isBackGroundScanning;
 
             if ((m_ActiveTabPage != null) && (m_ActiveTabPage.Control != null))
                 m_ActiveTabPage.Control.Focus();
 
             UpdateUndoButtons();
+            UpdateToolBarButtons(m_selection);
             }
 
         public void IndexSettingsChanged (object sender, EventArgs e)

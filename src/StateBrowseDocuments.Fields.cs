@@ -347,6 +347,7 @@ namespace Nordaza.Scan.App
                 m_selection.CopyFrom(first);
             }
 
+            PersistentStock_StockChange(m_globals.PersistentStock);
             UpdateDocumentsCount();
             UpdateToolBarButtons(m_selection);
         }

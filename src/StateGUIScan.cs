@@ -166,6 +166,8 @@ namespace Nordaza.Scan.App
 		{
 			base.OnLoad(e);
 			m_running = true;
+			// The batch follows the scanned pages (the browse screen's last Finished turned this off).
+			m_globals.PersistentStock.AllowDocSelChange = true;
 			StartInput();
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 
 using Nordaza.Scan.ScanCore.Operations;
@@ -421,7 +422,8 @@ namespace Nordaza.Scan.App
 			for (int i = 0; i < profiles.Count; i++)
 			{
 				items[i] = new KeyValuePair<object, string>(profiles[i], profiles[i].Name);
-				if (profiles[i].UID == current)
+				// The registry gives the profile names back in lower case.
+				if (string.Equals(profiles[i].UID, current, StringComparison.OrdinalIgnoreCase))
 					currentIndex = i;
 			}
 
@@ -432,6 +434,11 @@ namespace Nordaza.Scan.App
 			}
 			m_profileList.Fill(items, currentIndex);
 			m_profileList.Location = button.Owner.PointToScreen(new Point(button.Bounds.Left, button.Bounds.Bottom));
+			// Without a window manager (Mono under Xvfb) no form is ever activated, so the list's
+			// Activated handler, which checks the current profile and fits the list, is run here.
+			// Mono's list, scrolled to the current item while Fill made it narrow, is scrolled back.
+			typeof(Form).GetMethod("OnActivated", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(m_profileList, new object[] { EventArgs.Empty });
+			m_profileList.listBox1.TopIndex = 0;
 			m_profileList.Show(this);
 		}
 
@@ -445,7 +452,7 @@ namespace Nordaza.Scan.App
 				return;
 
 			IProfileInfo profile = m_profileList.SelectedObject as IProfileInfo;
-			if (profile == null || profile.UID == m_globals.GeneralSettings.CurrentProfile)
+			if (profile == null || string.Equals(profile.UID, m_globals.GeneralSettings.CurrentProfile, StringComparison.OrdinalIgnoreCase))
 				return;
 
 			SaveState();

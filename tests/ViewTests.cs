@@ -231,6 +231,19 @@ namespace Nordaza.Scan.Tests
 		}
 
 		[Fact]
+		public void ShowingATreeLeavesTheSelectionOfSeveralDocumentsWhole()
+		{
+			// the release preview is made over the documents being exported
+			m_selection.SetFocus(m_docs[1], Page(1, 0));
+			m_selection.ReplaceSelection(new ArrayList(m_docs.Select(doc => new DocWithPages(doc, new ArrayList(doc.Pages.ToArray()))).ToArray()));
+
+			CreateView("Release.layout", null);
+
+			Assert.Equal(3, m_selection.Count);
+			Assert.Equal(6, m_selection.TotalPageCount);
+		}
+
+		[Fact]
 		public void FilesDroppedOnTheTreeGoToTheDocumentAndPageUnderTheMouse()
 		{
 			ViewWindowDocumentTree tree = CreateView("Release.layout", null).DocumentTree;

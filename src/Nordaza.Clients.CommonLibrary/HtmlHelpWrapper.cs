@@ -23,7 +23,12 @@ namespace Nordaza.Clients.CommonLibrary
 		/// </summary>
 		public static void Help(Control owner, uint topicId)
 		{
-			System.Windows.Forms.Help.ShowHelp(owner, HelpFile, HelpNavigator.TopicId, topicId.ToString());
+			// Mono's topic id call does nothing; its keyword call starts the help viewer
+			// (MONO_HELP_VIEWER) at "file::/topic", or says that there is none.
+			if (System.Type.GetType("Mono.Runtime") != null)
+				System.Windows.Forms.Help.ShowHelp(owner, HelpFile, topicId.ToString());
+			else
+				System.Windows.Forms.Help.ShowHelp(owner, HelpFile, HelpNavigator.TopicId, topicId.ToString());
 		}
 
 		#endregion

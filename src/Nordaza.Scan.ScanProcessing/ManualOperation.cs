@@ -77,9 +77,9 @@ namespace Nordaza.Scan.ScanProcessing
 		}
 
 		/// <summary>
-		/// No shortcut.
+		/// The keyboard shortcut (a Keys value); none by default.
 		/// </summary>
-		public int Shortcut
+		public virtual int Shortcut
 		{
 			get { return 0; }
 		}

@@ -382,7 +382,8 @@ namespace Nordaza.Scan.ScanProcessing
 		/// <summary>
 		/// Adds the sheets as pages to doc at position (appended when position is -1; a new
 		/// document at the end of the batch when doc is null), polling Canceled once before each
-		/// page; markBlank gives nearly blank sheets the quality marker.
+		/// page; markBlank (scanned sheets) gives nearly blank sheets the quality marker and numbers
+		/// the sheets.
 		/// </summary>
 		private static List<IPage> AddPages(IPersistentStock stock, IDocument doc, int position, IEnumerable<Bitmap> sheets, int total, IManualOperationCallback callback, bool markBlank)
 		{
@@ -403,6 +404,11 @@ namespace Nordaza.Scan.ScanProcessing
 						}
 						IPage page = position < 0 ? doc.PageCreateAndAppend() : doc.PageCreateAt(position + pages.Count);
 						SetImage(stock, page, sheet, markBlank);
+						if (markBlank)
+						{
+							// a scanned sheet is numbered within its scan
+							page.ScanPageId = pages.Count + 1;
+						}
 						pages.Add(page);
 					}
 				}

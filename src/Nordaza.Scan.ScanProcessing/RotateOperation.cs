@@ -24,6 +24,14 @@ namespace Nordaza.Scan.ScanProcessing
 		}
 
 		/// <summary>
+		/// Ctrl+L rotates left, Ctrl+R rotates right.
+		/// </summary>
+		public override int Shortcut
+		{
+			get { return (int)(System.Windows.Forms.Keys.Control | (m_right ? System.Windows.Forms.Keys.R : System.Windows.Forms.Keys.L)); }
+		}
+
+		/// <summary>
 		/// Rotates the pages under one write lock (one undo step).
 		/// </summary>
 		protected override IDocumentSelection Run(IDocumentSelection selection, IManualOperationCallback callback)

@@ -445,6 +445,11 @@ namespace Nordaza.Scan.View
 				m_pageImage.ShowPage(page);
 				m_properties.ShowPage(page);
 			}
+
+			// The screen enables the zoom commands again on each selection change; while the
+			// scale is locked, telling it the lock once more disables them again.
+			if (m_scaleLock)
+				CommandsDispatcher.Instance.RaiseScaleLockUpdated();
 		}
 		#endregion
 

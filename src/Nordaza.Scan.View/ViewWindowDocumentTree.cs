@@ -152,6 +152,23 @@ namespace Nordaza.Scan.View
 		#endregion
 
 		#region Overrides
+		/// <summary>
+		/// The node the tree selects itself when its handle is made (the one ShowSelection set
+		/// before) is no choice of the user.
+		/// </summary>
+		protected override void CreateHandle()
+		{
+			m_updating = true;
+			try
+			{
+				base.CreateHandle();
+			}
+			finally
+			{
+				m_updating = false;
+			}
+		}
+
 		protected override void OnAfterSelect(TreeViewEventArgs e)
 		{
 			base.OnAfterSelect(e);

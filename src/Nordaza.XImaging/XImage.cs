@@ -35,6 +35,12 @@ namespace Nordaza.XImaging
                 m_bitmap = new Bitmap(image);
                 m_bitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
             }
+            if (m_bitmap.HorizontalResolution <= 0 || m_bitmap.VerticalResolution <= 0)
+            {
+                // An image without resolution (a TIFF or JPEG without one, under Mono) gets 96 dpi:
+                // the page view and the cache need one.
+                m_bitmap.SetResolution(96, 96);
+            }
             // Kept apart, so reading them never touches the bitmap another thread may be using.
             m_width = m_bitmap.Width;
             m_height = m_bitmap.Height;
