@@ -363,6 +363,33 @@ namespace Nordaza.Scan.Tests
 		}
 
 		[Fact]
+		public void ASelectionShownWhileTheScaleIsLockedTellsTheLockAgain()
+		{
+			// The screen enables its zoom commands on each selection change and disables them
+			// again when told of the lock.
+			DocumentView view = CreateView("Release.layout", null);
+			view.ScaleLock = true;
+			int raised = 0;
+			Action counter = () => raised++;
+			CommandsDispatcher.Instance.ScaleLockUpdatedEvent += counter;
+			try
+			{
+				Select(Page(1, 0));
+				// The view refreshes through BeginInvoke, which Mono may deliver a little later.
+				for (int i = 0; i < 100 && raised == 0; i++)
+				{
+					Application.DoEvents();
+					System.Threading.Thread.Sleep(10);
+				}
+				Assert.NotEqual(0, raised);
+			}
+			finally
+			{
+				CommandsDispatcher.Instance.ScaleLockUpdatedEvent -= counter;
+			}
+		}
+
+		[Fact]
 		public void ValidateFieldsFailsWhileARequiredFieldOfASelectedDocumentIsEmpty()
 		{
 			Select(Page(0, 0));
