@@ -746,6 +746,7 @@ namespace Nordaza.Scan.App {
                         currentView.PageOperations = CreatePageOperationsForScanning;
                         currentView.DocumentOperations = CreateDocumentOperationsForScanning;
                         currentView.DocumentHierarchyOperations = false;
+                        KeyboardCustomizer.SetEnabled(false);
                     }
                     else {
                         // Restore default menus.

@@ -119,6 +119,8 @@ namespace Nordaza.Scan.ScanProcessing
 				{
 					Trace.WriteLine(ex, "2.LOGSEV");
 				}
+				// a paused operation (the screen asks whether to abort) finishes once resumed
+				m_resumed.WaitOne();
 				callback.Finished(result);
 			});
 			thread.IsBackground = true;
