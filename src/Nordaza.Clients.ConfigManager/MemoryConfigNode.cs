@@ -7,7 +7,7 @@ namespace Nordaza.Clients.ConfigManager
 	/// A configuration tree held in memory. Names are compared without regard to case, as in the
 	/// registry.
 	/// </summary>
-	public class MemoryConfigNode : IConfigNode
+	public class MemoryConfigNode : ConfigNode
 	{
 		#region Fields
 
@@ -32,7 +32,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Returns the named sub-node; a missing one is created.
 		/// </summary>
-		public IConfigNode GetSubNode(string name)
+		public override IConfigNode GetSubNode(string name)
 		{
 			MemoryConfigNode subNode;
 			if (!m_subNodes.TryGetValue(name, out subNode))
@@ -46,7 +46,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Names of the sub-nodes.
 		/// </summary>
-		public string[] GetSubNodeNames()
+		public override string[] GetSubNodeNames()
 		{
 			return new List<string>(m_subNodes.Keys).ToArray();
 		}
@@ -54,7 +54,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Removes the named sub-node; a missing one is ignored.
 		/// </summary>
-		public void DeleteSubNode(string name)
+		public override void DeleteSubNode(string name)
 		{
 			m_subNodes.Remove(name);
 		}
@@ -66,7 +66,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Names of the values.
 		/// </summary>
-		public string[] GetValueNames()
+		public override string[] GetValueNames()
 		{
 			return new List<string>(m_values.Keys).ToArray();
 		}
@@ -74,7 +74,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// The value, or null when it is missing.
 		/// </summary>
-		public object GetValue(string name)
+		public override object GetValue(string name)
 		{
 			object value;
 			m_values.TryGetValue(name, out value);
@@ -84,7 +84,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Sets a value of type string, long or bool.
 		/// </summary>
-		public void SetValue(string name, object value)
+		public override void SetValue(string name, object value)
 		{
 			ConfigNodeOperations.TypeCodeOf(value);
 			m_values[name] = value;
@@ -93,51 +93,10 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Removes the named value; when it is missing, throws MissingValueException if throwOnMissing is set.
 		/// </summary>
-		public void DeleteValue(string name, bool throwOnMissing)
+		public override void DeleteValue(string name, bool throwOnMissing)
 		{
 			if (!m_values.Remove(name) && throwOnMissing)
 				throw new MissingValueException(name);
-		}
-
-		public string GetString(string name)
-		{
-			return (string)GetExistingValue(name);
-		}
-
-		public void SetString(string name, string value)
-		{
-			SetValue(name, value);
-		}
-
-		public long GetLong(string name)
-		{
-			return (long)GetExistingValue(name);
-		}
-
-		public void SetLong(string name, long value)
-		{
-			SetValue(name, value);
-		}
-
-		public bool GetBool(string name)
-		{
-			return (bool)GetExistingValue(name);
-		}
-
-		public void SetBool(string name, bool value)
-		{
-			SetValue(name, value);
-		}
-
-		/// <summary>
-		/// The value; throws MissingValueException when it is missing.
-		/// </summary>
-		private object GetExistingValue(string name)
-		{
-			object value = GetValue(name);
-			if (value == null)
-				throw new MissingValueException(name);
-			return value;
 		}
 
 		#endregion

@@ -8,7 +8,7 @@ namespace Nordaza.Clients.ConfigManager
 	/// A configuration node stored in a registry key. Sub-nodes are sub-keys; a value is stored under
 	/// its name with a type prefix: "S:" string, "L:" long (QWORD), "B:" bool ("true"/"false" text).
 	/// </summary>
-	public class RegistryConfigNode : IConfigNode
+	public class RegistryConfigNode : ConfigNode
 	{
 		#region Fields
 
@@ -37,7 +37,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Returns the node of the named sub-key; a missing key is created.
 		/// </summary>
-		public IConfigNode GetSubNode(string name)
+		public override IConfigNode GetSubNode(string name)
 		{
 			string subKey = m_subKey + "\\" + name;
 			RootKey.CreateSubKey(subKey).Close();
@@ -47,7 +47,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Names of the sub-keys.
 		/// </summary>
-		public string[] GetSubNodeNames()
+		public override string[] GetSubNodeNames()
 		{
 			using (RegistryKey key = RootKey.OpenSubKey(m_subKey))
 			{
@@ -58,7 +58,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Removes the named sub-key with everything below it; a missing one is ignored.
 		/// </summary>
-		public void DeleteSubNode(string name)
+		public override void DeleteSubNode(string name)
 		{
 			using (RegistryKey key = RootKey.OpenSubKey(m_subKey, true))
 			{
@@ -74,7 +74,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Names of the prefixed values, without the prefix.
 		/// </summary>
-		public string[] GetValueNames()
+		public override string[] GetValueNames()
 		{
 			List<string> names = new List<string>();
 			using (RegistryKey key = RootKey.OpenSubKey(m_subKey))
@@ -95,7 +95,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// The value converted to the type of its prefix, or null when it is missing.
 		/// </summary>
-		public object GetValue(string name)
+		public override object GetValue(string name)
 		{
 			using (RegistryKey key = RootKey.OpenSubKey(m_subKey))
 			{
@@ -114,7 +114,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// <summary>
 		/// Stores the value under its prefixed name and removes the name's values of other types.
 		/// </summary>
-		public void SetValue(string name, object value)
+		public override void SetValue(string name, object value)
 		{
 			string typeCode = ConfigNodeOperations.TypeCodeOf(value);
 			using (RegistryKey key = RootKey.CreateSubKey(m_subKey))
@@ -135,7 +135,7 @@ namespace Nordaza.Clients.ConfigManager
 		/// Removes the named value of any type; when it is missing, throws MissingValueException if
 		/// throwOnMissing is set.
 		/// </summary>
-		public void DeleteValue(string name, bool throwOnMissing)
+		public override void DeleteValue(string name, bool throwOnMissing)
 		{
 			bool found = false;
 			using (RegistryKey key = RootKey.OpenSubKey(m_subKey, true))
@@ -156,36 +156,6 @@ namespace Nordaza.Clients.ConfigManager
 				throw new MissingValueException(name);
 		}
 
-		public string GetString(string name)
-		{
-			return (string)GetExistingValue(name);
-		}
-
-		public void SetString(string name, string value)
-		{
-			SetValue(name, value);
-		}
-
-		public long GetLong(string name)
-		{
-			return (long)GetExistingValue(name);
-		}
-
-		public void SetLong(string name, long value)
-		{
-			SetValue(name, value);
-		}
-
-		public bool GetBool(string name)
-		{
-			return (bool)GetExistingValue(name);
-		}
-
-		public void SetBool(string name, bool value)
-		{
-			SetValue(name, value);
-		}
-
 		#endregion
 
 		#region Helpers
@@ -199,17 +169,6 @@ namespace Nordaza.Clients.ConfigManager
 			{
 				return m_root == RegistryRoot.LocalMachine ? Registry.LocalMachine : Registry.CurrentUser;
 			}
-		}
-
-		/// <summary>
-		/// The value; throws MissingValueException when it is missing.
-		/// </summary>
-		private object GetExistingValue(string name)
-		{
-			object value = GetValue(name);
-			if (value == null)
-				throw new MissingValueException(name);
-			return value;
 		}
 
 		#endregion
