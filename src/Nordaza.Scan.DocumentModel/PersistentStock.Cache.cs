@@ -20,6 +20,14 @@ namespace Nordaza.Scan.DocumentModel
         private const string PageFilePrefix = "page";
         #endregion
 
+        #region Fields
+        /// <summary>
+        /// The PNG file (in the cache folder) each image was last loaded from or saved to; an
+        /// image never changes, so Save writes only the images it does not hold.
+        /// </summary>
+        private Dictionary<XImage, string> m_imageFiles = new Dictionary<XImage, string>();
+        #endregion
+
         #region Properties
         /// <summary>
         /// The folder Save writes the batch to.
@@ -51,6 +59,7 @@ namespace Nordaza.Scan.DocumentModel
             Directory.CreateDirectory(folder);
             string stamp = DateTime.UtcNow.Ticks.ToString(CultureInfo.InvariantCulture);
             List<string> written = new List<string>();
+            Dictionary<XImage, string> imageFiles = new Dictionary<XImage, string>();
             string batchPath = Path.Combine(folder, BatchFileName);
             string newBatchPath = batchPath + ".new";
 
@@ -71,11 +80,16 @@ namespace Nordaza.Scan.DocumentModel
                             if (page.Image != null && page.Image.Data != null)
                             {
                                 XImage image = page.Image.Data;
-                                string name = PageFilePrefix + stamp + "_" + written.Count;
-                                using (Bitmap bitmap = image.ToBitmap())
+                                string name;
+                                if (!m_imageFiles.TryGetValue(image, out name) || !File.Exists(Path.Combine(folder, name + ".png")))
                                 {
-                                    bitmap.Save(Path.Combine(folder, name + ".png"), ImageFormat.Png);
+                                    name = PageFilePrefix + stamp + "_" + written.Count;
+                                    using (Bitmap bitmap = image.ToBitmap())
+                                    {
+                                        bitmap.Save(Path.Combine(folder, name + ".png"), ImageFormat.Png);
+                                    }
                                 }
+                                imageFiles[image] = name;
                                 written.Add(name + ".png");
                                 writer.WriteAttributeString("Image", name + ".png");
                                 writer.WriteAttributeString("HorizontalResolution", image.HorizontalResolution.ToString(CultureInfo.InvariantCulture));
@@ -108,6 +122,7 @@ namespace Nordaza.Scan.DocumentModel
                 File.Delete(batchPath);
             }
             File.Move(newBatchPath, batchPath);
+            m_imageFiles = imageFiles;
             foreach (string path in Directory.GetFiles(folder, PageFilePrefix + "*"))
             {
                 if (!written.Contains(Path.GetFileName(path)))
@@ -172,6 +187,7 @@ namespace Nordaza.Scan.DocumentModel
                             page.Image.SetRawBytes(File.ReadAllBytes(Path.Combine(m_cacheFolder, pageElement.GetAttribute("Raw"))));
                         }
                         page.Image.Data = LoadImage(pageElement);
+                        m_imageFiles[page.Image.Data] = Path.GetFileNameWithoutExtension(pageElement.GetAttribute("Image"));
                     }
                     foreach (XmlElement groupElement in pageElement.SelectNodes("Group"))
                     {
