@@ -110,9 +110,9 @@ namespace Nordaza.Scan.App
 			for (int i=0; (i < iMaxSubtasks) && (i < arSubTasks.Length); i++) 
 			{
 				// Many profiles can share a sub-profile, so duplicates are skipped to keep each
-				// buffer a set of names.
-				if (!m_subprofiles[i].Contains(arSubTasks[i])) 
-					m_subprofiles[i].Add(arSubTasks[i]);
+				// buffer a set of names. Registry names ignore case, so they are kept in lower case.
+				if (!m_subprofiles[i].Contains(arSubTasks[i].ToLowerInvariant())) 
+					m_subprofiles[i].Add(arSubTasks[i].ToLowerInvariant());
 			}
 		}
 
@@ -173,7 +173,7 @@ namespace Nordaza.Scan.App
 				foreach (string subNodeName in subNodeNames)
 				{
 					// check if node is contained in profile list
-					if (!m_subprofiles[iCnt].Contains (subNodeName))
+					if (!m_subprofiles[iCnt].Contains (subNodeName.ToLowerInvariant()))
 					{
 						// remove the node
 						typeNode.DeleteSubNode (subNodeName);

@@ -129,11 +129,15 @@ namespace Nordaza.Scan.App
 				// Width the image would take when stretched to the target height, used when the
 				// height-based fit would overflow.
 				newWidth = ((double)curPage.Image.Data.Width * (double)rectDraw.Height) / (double)curPage.Image.Data.Height;
+				// The image at the size its resolution gives, in printer pixels.
+				Rectangle rectOriginal = new Rectangle(offset, new Size(
+					(int)(curPage.Image.Data.Width * g.DpiX / curPage.Image.Data.HorizontalResolution),
+					(int)(curPage.Image.Data.Height * g.DpiY / curPage.Image.Data.VerticalResolution)));
 
 				switch (m_scaleType)
 				{
 					case ScalingType.Original:
-						g.DrawImage(curPage.Image.Data.ToBitmap(), offset);
+						g.DrawImage(curPage.Image.Data.ToBitmap(), rectOriginal);
 						break;
 					case ScalingType.FitLarger:
 						double printerResWidth = 0;
@@ -175,7 +179,7 @@ namespace Nordaza.Scan.App
 						else
 						{
 							// ...stay on original size
-							g.DrawImage(curPage.Image.Data.ToBitmap(), offset);
+							g.DrawImage(curPage.Image.Data.ToBitmap(), rectOriginal);
 						}
 						break;
 					case ScalingType.FitAll:

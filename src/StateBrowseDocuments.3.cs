@@ -212,6 +212,7 @@ namespace Nordaza.Scan.App
                             {
                             m_dropDoc = m_selection.FocusedDocument;
                             }
+                        RecordOldDocs();
                         ip.ExecuteDragnDropInput(m_globals.PersistentStock, m_dropDoc, Handle, this, Nordaza.Scan.ScanProcessing.ThreadPrio.Normal, drop_target_index);
                         }
                     else
@@ -228,8 +229,9 @@ namespace Nordaza.Scan.App
                 IPage    targetPage = m_selection.FocusedPage;
 
                 MoveCommand cmd = null;
-                // The write lock covers creating the document and pages and building the command,
-                // but the command runs after the lock is released.
+                IDocumentSelection moved = null;
+                // The write lock covers creating the document and pages and running the command,
+                // so that the paste is one undo step.
                 using (new StockWriteLock(m_globals.PersistentStock))
                     {
                     // With no focused document, a new document is appended so the pasted pages
@@ -283,14 +285,15 @@ namespace Nordaza.Scan.App
                     // Create the target...
                     IMoveTarget target = new PageTarget(targetDoc, (targetPage == null) ? 0 : (1 + targetDoc.PageIndexOf(targetPage)));
                     cmd = new MoveCommand(ds, target);
+                    moved = cmd.Process();
                     }
-                // execute the move command
+                // select the moved pages
                 if (cmd != null)
                     {
                     // The UI in Form StateGUI reads from m_selection. So it 
                     // deserves the changed selection from cmd by calling CopyFrom.
                     // the cmd is untouched by all this.
-                    m_selection.CopyFrom(cmd.Process());
+                    m_selection.CopyFrom(moved);
                     }
                 }
             catch (Exception ex)
@@ -763,6 +766,7 @@ namespace Nordaza.Scan.App
             
             SetMenuStateForScanning(false);
             m_stateManager.StatusBarScanned = string.Format(StringTable.Scanned + ": {0}", m_NumberOfPagesScanned);
+            m_NumberOfPagesScanned = 0;
 
             if (IsReScan)
                 {
@@ -839,6 +843,7 @@ namespace Nordaza.Scan.App
 
                 string[] filelist = (string[])e.Data.GetData(System.Windows.Forms.DataFormats.FileDrop);
               
+                RecordOldDocs();
                 ip.ExecuteDragnDropInput(m_globals.PersistentStock, m_dropDoc, Handle, this, Nordaza.Scan.ScanProcessing.ThreadPrio.Normal, Index);
                 }
             catch (Exception ex)

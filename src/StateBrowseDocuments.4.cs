@@ -188,6 +188,7 @@ namespace Nordaza.Scan.App
                     // This file names are used in NORDAZA filter driver
                     // Files will be taken from clipboard and imported to NORDAZA Archive
                     Clipboard.SetData(System.Windows.Forms.DataFormats.FileDrop, openFileDialog1.FileNames);
+                    RecordOldDocs();
                     
                     // m_dropDoc is null here, so a new document is created in the persistent
                     // stock. The window handle and this callback object receive the

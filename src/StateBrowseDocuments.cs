@@ -818,6 +818,18 @@ namespace Nordaza.Scan.App {
         }
 
         /// <summary>
+        ///     Records the page count of every existing document under a read lock before an
+        ///     input starts, so that Finished can tell the pages added later apart.
+        /// </summary>
+        private void RecordOldDocs() {
+            using (new StockReadLock(m_globals.PersistentStock)) {
+                foreach (IDocument doc in m_globals.PersistentStock.Stock.Documents) {
+                    m_oldDocs.Add(doc, doc.PageCount);
+                }
+            }
+        }
+
+        /// <summary>
         ///     Executes a scan from the current input module.
         ///     The scan results will be inserted into the document stock.
         ///     Creates and initializes a new progress dialog useing a thread.
@@ -849,13 +861,7 @@ namespace Nordaza.Scan.App {
                     if (!background)
                         m_globals.PersistentStock.StockChangeNotificationOnAddInterval = updateIntervall;
 
-                    // The page count of every existing document is recorded under a read lock
-                    // before input starts, so that pages added later can be told apart.
-                    using (new StockReadLock(m_globals.PersistentStock)) {
-                        foreach (IDocument doc in m_globals.PersistentStock.Stock.Documents) {
-                            m_oldDocs.Add(doc, doc.PageCount);
-                        }
-                    }
+                    RecordOldDocs();
 
                     if (!background) {
                         m_profile.ExecuteInput(m_globals.PersistentStock, Handle, this);

@@ -168,7 +168,7 @@ namespace Nordaza.Scan.Tests
 		[Fact]
 		public void ImportMakesANewDocumentOfTheChosenFilesAndSelectsIt()
 		{
-			AddDocument(10);
+			AddDocument(10).PageAt(0).AddToGroup("marker:quality");
 			m_app.Start();
 			string jpeg = SaveImage("a.jpg", ImageFormat.Jpeg, 50);
 			string bmp = SaveImage("b.bmp", ImageFormat.Bmp, 51);
@@ -179,6 +179,7 @@ namespace Nordaza.Scan.Tests
 
 			Assert.Equal(new[] { 50, 51 }, Widths(Doc(1)));
 			Assert.Equal(new[] { 50, 51 }, m_app.SelectedWidths());
+			Assert.Single(m_app.Answered);
 		}
 
 		// Files dropped on the view go where they were dropped and are selected
@@ -234,6 +235,8 @@ namespace Nordaza.Scan.Tests
 			m_app.Click("m_menuEditPaste");
 			Assert.Equal(new[] { 11, 12 }, Widths(a));
 			Assert.Equal(new[] { 20, 10, 11 }, Widths(b));
+			m_app.Click("Undo");
+			Assert.Equal(new[] { 20, 11 }, Widths(b));
 		}
 
 		// Job 8
@@ -250,6 +253,11 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(new[] { 11, 20 }, m_app.SelectedWidths());
 			m_app.Click("m_menuEditSelectAll");
 			Assert.Equal(new[] { 10, 11, 20 }, m_app.SelectedWidths());
+			TreeView tree = ((DocumentView)Field<Control>(m_app.Browse, "m_view")).DocumentTree;
+			Rectangle bounds = tree.SelectedNode.Bounds;
+			Call(tree, "OnMouseDown", new MouseEventArgs(MouseButtons.Left, 1, bounds.X + 1, bounds.Y + 1, 0));
+			Assert.Equal(new[] { 10 }, m_app.SelectedWidths());
+			m_app.Click("m_menuEditSelectAll");
 			m_app.Answer("MarkerSelectionForm", form =>
 			{
 				Field<RadioButton>(form, "m_radioButtonDeleted").Checked = true;
@@ -535,12 +543,14 @@ namespace Nordaza.Scan.Tests
 		[Fact]
 		public void ConfigurationExportedToAFileIsImportedBack()
 		{
+			m_app.Config.GetSubNode("Configuration").GetSubNode("Profiles").GetSubNode("second").SetString("Contents", "Scanner2|||");
+			m_app.Subprofile("Input", "scanner2").SetString("FeederFolder", m_app.Temp);
 			StateBrowseDocuments browse = m_app.Start();
 			string file = Path.Combine(m_app.Temp, "config.xml");
 			m_app.Answer("ExportConfigForm", Press("m_buttonOK"));
 			m_app.Answer("DialogForm", ChooseFile(file));
 			Field<ToolStripItem>(m_app.Manager, "m_menuConfigurationExport").PerformClick();
-			Assert.True(File.Exists(file));
+			Assert.Contains("\"scanner2\"", File.ReadAllText(file).ToLowerInvariant());
 
 			m_app.Config.GetSubNode("Groups").DeleteSubNode("Invoices");
 			m_app.Answer("DialogForm", ChooseFile(file));
@@ -582,6 +592,8 @@ namespace Nordaza.Scan.Tests
 			m_app.Click("Export");
 			PumpUntil(() => Stock.Stock.DocumentCount == 0 && m_app.Manager.TopState is StateBrowseDocuments, "the export");
 			Assert.Single(Directory.GetDirectories(archive));
+			profiles.DeleteSubNode("second");
+			Assert.Equal("default", m_app.Globals.GeneralSettings.CurrentProfile);
 		}
 
 		// Job 19

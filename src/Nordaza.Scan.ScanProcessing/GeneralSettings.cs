@@ -63,16 +63,18 @@ namespace Nordaza.Scan.ScanProcessing
 		}
 
 		/// <summary>
-		/// UID of the profile in use; the first configured profile when none is set.
+		/// UID of the profile in use; the first configured profile when none is set or the one
+		/// set is not configured.
 		/// </summary>
 		public string CurrentProfile
 		{
 			get
 			{
-				string profile = Settings.GetValue("CurrentProfile") as string;
-				if (string.IsNullOrEmpty(profile))
+				IConfigNode profilesNode = m_machineConfig.GetSubNode("Configuration").GetSubNode("Profiles");
+				string profile = ProcessingCore.FindSubNode(profilesNode, Settings.GetValue("CurrentProfile") as string);
+				if (profile == null)
 				{
-					string[] profiles = m_machineConfig.GetSubNode("Configuration").GetSubNode("Profiles").GetSubNodeNames();
+					string[] profiles = profilesNode.GetSubNodeNames();
 					profile = profiles.Length > 0 ? profiles[0] : null;
 				}
 				return profile;

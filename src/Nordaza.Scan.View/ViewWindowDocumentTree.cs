@@ -177,6 +177,18 @@ namespace Nordaza.Scan.View
 		}
 
 		/// <summary>
+		/// A left click on the node the tree already selected chooses it again (no AfterSelect
+		/// comes for it).
+		/// </summary>
+		protected override void OnMouseDown(MouseEventArgs e)
+		{
+			TreeNode node = GetNodeAt(e.Location);
+			if (e.Button == MouseButtons.Left && node != null && node == SelectedNode)
+				Choose(node);
+			base.OnMouseDown(e);
+		}
+
+		/// <summary>
 		/// A right click chooses the node (unless it is selected already) and shows the context
 		/// menu for the selection.
 		/// </summary>

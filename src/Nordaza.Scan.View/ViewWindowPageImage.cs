@@ -194,7 +194,7 @@ namespace Nordaza.Scan.View
 		{
 			base.OnResize(e);
 			if (m_fit != null)
-				AutoScrollMinSize = ImageSize;
+				ScaleChanged();
 		}
 
 		protected override void OnMouseDown(MouseEventArgs e)
