@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
@@ -423,8 +424,17 @@ namespace Nordaza.Scan.Tests
 
 			Control panel = Field<IndexingHandler>(browse, "m_indexing").Control;
 			panel.Controls.OfType<TextBox>().Single(b => b.Name.Equals("CustomerNumber", StringComparison.OrdinalIgnoreCase)).Text = "4711";
+			panel.Controls["Batch"].Text = "B-7";
+
+			// The values are the document's: a new browse screen shows them and the global one.
+			browse = m_app.Restart();
+			IndexingHandler indexing = Field<IndexingHandler>(browse, "m_indexing");
+			Assert.Equal("4711", indexing.Control.Controls["CustomerNumber"].Text);
+			IDocument added = AddDocument(11);
+			Assert.Equal(new[] { "B-7" }, ((Dictionary<IDocument, Dictionary<string, string>>)indexing.IndexValues)[added].Values);
+			m_app.Select(doc, 0);
 			m_app.Click("Export");
-			PumpUntil(() => m_app.Manager.TopState == browse && Stock.Stock.DocumentCount == 0, "the export");
+			PumpUntil(() => m_app.Manager.TopState == browse && Stock.Stock.DocumentCount == 1, "the export");
 
 			string index = File.ReadAllText(Directory.GetFiles(m_app.Archive, "index.xml", SearchOption.AllDirectories).Single());
 			Assert.Contains(">4711</Field>", index);

@@ -5,7 +5,7 @@ using System.Collections.ObjectModel;
 namespace Nordaza.Scan.DocumentModel
 {
     /// <summary>
-    /// A document of the batch: its pages in order. Created by the stock; changed under a
+    /// A document of the batch: its pages in order and its index values. Created by the stock; changed under a
     /// StockWriteLock.
     /// </summary>
     public class Document : IDocument
@@ -14,6 +14,7 @@ namespace Nordaza.Scan.DocumentModel
         private readonly PersistentStock m_stock;
         private readonly List<IPage> m_pages = new List<IPage>();
         private readonly ReadOnlyCollection<IPage> m_readOnlyPages;
+        private readonly Dictionary<string, string> m_indexValues = new Dictionary<string, string>();
         private bool m_inBatch = true;
         #endregion
 
@@ -53,6 +54,14 @@ namespace Nordaza.Scan.DocumentModel
         public int DocState
         {
             get { return m_inBatch ? 0 : 1; }
+        }
+
+        /// <summary>
+        /// The index values by field name (kept with the batch, no undo step).
+        /// </summary>
+        public Dictionary<string, string> IndexValues
+        {
+            get { return m_indexValues; }
         }
 
         public int PageIndexOf(IPage page)

@@ -44,7 +44,7 @@ namespace Nordaza.Scan.DocumentModel
     }
 
     /// <summary>
-    /// A document of the batch: its pages in order.
+    /// A document of the batch: its pages in order and its index values.
     /// </summary>
     public interface IDocument
     {
@@ -52,6 +52,7 @@ namespace Nordaza.Scan.DocumentModel
         int PageCount { get; }
         int Index { get; }
         int DocState { get; }
+        Dictionary<string, string> IndexValues { get; }
         int PageIndexOf(IPage page);
         IPage PageAt(int index);
         IPage PageCreateAndAppend();

@@ -10,8 +10,8 @@ using Nordaza.XImaging;
 namespace Nordaza.Scan.DocumentModel
 {
     /// <summary>
-    /// The cache folder: batch.xml (documents, pages, groups, attributes, scan page ids) and one
-    /// PNG per page image (plus the raw bytes when the page keeps them).
+    /// The cache folder: batch.xml (documents, index values, pages, groups, attributes, scan page
+    /// ids) and one PNG per page image (plus the raw bytes when the page keeps them).
     /// </summary>
     public partial class PersistentStock
     {
@@ -111,6 +111,13 @@ namespace Nordaza.Scan.DocumentModel
                             }
                             writer.WriteEndElement();
                         }
+                        foreach (KeyValuePair<string, string> value in doc.IndexValues)
+                        {
+                            writer.WriteStartElement("Index");
+                            writer.WriteAttributeString("Name", value.Key);
+                            writer.WriteString(value.Value);
+                            writer.WriteEndElement();
+                        }
                         writer.WriteEndElement();
                     }
                     writer.WriteEndElement();
@@ -175,6 +182,10 @@ namespace Nordaza.Scan.DocumentModel
             foreach (XmlElement docElement in xml.DocumentElement.SelectNodes("Document"))
             {
                 IDocument doc = ((IStock)this).DocumentCreateAndAppend();
+                foreach (XmlElement indexElement in docElement.SelectNodes("Index"))
+                {
+                    doc.IndexValues[indexElement.GetAttribute("Name")] = indexElement.InnerText;
+                }
                 foreach (XmlElement pageElement in docElement.SelectNodes("Page"))
                 {
                     IPage page = doc.PageCreateAndAppend();

@@ -25,13 +25,15 @@ namespace Nordaza.Scan.Indexing
 		private readonly ErrorProvider m_errorProvider;
 
 		/// <summary>
-		/// The values by document and field name; also guards m_globalValues.
+		/// The values by document (the document's own IndexValues) and field name; also guards
+		/// m_globalValues.
 		/// </summary>
 		private readonly Dictionary<IDocument, Dictionary<string, string>> m_values =
 			new Dictionary<IDocument, Dictionary<string, string>>();
 
 		/// <summary>
-		/// The values of the global fields, given to documents that have no values yet.
+		/// The values of the global fields (at the start those the batch holds), given to documents
+		/// that have no values yet.
 		/// </summary>
 		private readonly Dictionary<string, string> m_globalValues = new Dictionary<string, string>();
 
@@ -56,6 +58,13 @@ namespace Nordaza.Scan.Indexing
 			m_panel.AutoScroll = true;
 			m_errorProvider = new ErrorProvider();
 			m_errorProvider.BlinkStyle = ErrorBlinkStyle.NeverBlink;
+			using (new StockReadLock(m_selection.PersistentStock))
+			{
+				foreach (IDocument doc in m_selection.Stock.Documents)
+					foreach (IndexField field in m_settings.Fields)
+						if (field.Global && doc.IndexValues.ContainsKey(field.Name))
+							m_globalValues[field.Name] = doc.IndexValues[field.Name];
+			}
 
 			BuildFields();
 			m_selection.FocusChange += new Action<object>(Selection_FocusChange);
@@ -80,11 +89,7 @@ namespace Nordaza.Scan.Indexing
 		{
 			get
 			{
-				using (new StockReadLock(m_selection.PersistentStock))
-				{
-					foreach (IDocument doc in m_selection.Stock.Documents)
-						ValuesOf(doc);
-				}
+				AddBatchDocuments();
 				return m_values;
 			}
 		}
@@ -155,6 +160,7 @@ namespace Nordaza.Scan.Indexing
 		/// </summary>
 		public void ExecuteGlobalFieldsReset()
 		{
+			AddBatchDocuments();
 			lock (m_values)
 			{
 				foreach (IndexField field in m_fields)
@@ -194,7 +200,7 @@ namespace Nordaza.Scan.Indexing
 		}
 
 		/// <summary>
-		/// The values of the document, created with the global values when it has none yet.
+		/// The values of the document (its own), given the global values when it has none yet.
 		/// </summary>
 		private Dictionary<string, string> ValuesOf(IDocument doc)
 		{
@@ -203,10 +209,25 @@ namespace Nordaza.Scan.Indexing
 				Dictionary<string, string> values;
 				if (!m_values.TryGetValue(doc, out values))
 				{
-					values = new Dictionary<string, string>(m_globalValues);
+					values = doc.IndexValues;
+					if (values.Count == 0)
+						foreach (KeyValuePair<string, string> global in m_globalValues)
+							values.Add(global.Key, global.Value);
 					m_values.Add(doc, values);
 				}
 				return values;
+			}
+		}
+
+		/// <summary>
+		/// Puts every document of the batch in m_values.
+		/// </summary>
+		private void AddBatchDocuments()
+		{
+			using (new StockReadLock(m_selection.PersistentStock))
+			{
+				foreach (IDocument doc in m_selection.Stock.Documents)
+					ValuesOf(doc);
 			}
 		}
 
@@ -315,6 +336,8 @@ namespace Nordaza.Scan.Indexing
 			TextBox box = (TextBox)sender;
 			IndexField field = (IndexField)box.Tag;
 			Dictionary<string, string> values = ValuesOf(m_document);
+			if (field.Global)
+				AddBatchDocuments();
 			lock (m_values)
 			{
 				values[field.Name] = box.Text;
