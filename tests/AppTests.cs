@@ -429,6 +429,7 @@ namespace Nordaza.Scan.Tests
 			m_app.Click("Export");
 			Assert.False(Directory.Exists(m_app.Archive));
 			Assert.Equal(1, Stock.Stock.DocumentCount);
+			Assert.Equal(ViewWindowIndexing.Id, ((DocumentView)Field<Control>(browse, "m_view")).ActiveTabId);
 
 			Control panel = Field<IndexingHandler>(browse, "m_indexing").Control;
 			panel.Controls.OfType<TextBox>().Single(b => b.Name.Equals("CustomerNumber", StringComparison.OrdinalIgnoreCase)).Text = "4711";

@@ -5,8 +5,8 @@ using System.Collections.ObjectModel;
 namespace Nordaza.Scan.DocumentModel
 {
     /// <summary>
-    /// A document of the batch: its pages in order and its index values. Created by the stock; changed under a
-    /// StockWriteLock.
+    /// A document of the batch: its pages in order and its index values. Created by the stock;
+    /// changed under a StockWriteLock.
     /// </summary>
     public class Document : IDocument
     {

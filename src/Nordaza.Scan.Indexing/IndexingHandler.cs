@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.ScanProcessing;
+using Nordaza.Scan.View;
 
 namespace Nordaza.Scan.Indexing
 {
@@ -110,7 +111,8 @@ namespace Nordaza.Scan.Indexing
 		#region Methods
 		/// <summary>
 		/// False while a required field of a selected document is empty. With show, the focus
-		/// goes to the first such document and its empty required fields are marked.
+		/// goes to the first such document, its empty required fields are marked and the Indexing
+		/// window comes to the front.
 		/// </summary>
 		public bool ValidateFields(bool show)
 		{
@@ -142,6 +144,11 @@ namespace Nordaza.Scan.Indexing
 				{
 					if (m_fields[i].Required && string.IsNullOrWhiteSpace(m_boxes[i].Text))
 						m_errorProvider.SetError(m_boxes[i], "A value is required.");
+				}
+				for (Control parent = m_panel.Parent; parent != null; parent = parent.Parent)
+				{
+					if (parent is DocumentView)
+						((DocumentView)parent).ActivateTab(ViewWindowIndexing.Id);
 				}
 			}
 			return false;
