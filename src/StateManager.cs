@@ -449,6 +449,13 @@ namespace Nordaza.Scan.App
 
 
 
+        // Mono's ToolStripPanel.Join ignores the row: it puts the strip after the strips of the last
+        // row, or into a new row when the strip does not fit there, and the panel's first layout
+        // (when shown) orders its strips by TabIndex. So there each row is joined left to right, its
+        // first strip made too wide to fit into the row before (the row's layout gives it back its
+        // own width).
+        private static readonly bool s_joinAppends = Type.GetType("Mono.Runtime") != null;
+
         private ToolStripsState()
 
         {
@@ -772,6 +779,8 @@ namespace Nordaza.Scan.App
                     List<ToolStripPlusLocation> toolStrips = (List<ToolStripPlusLocation>)toolStripsPerRow[rowNo];
 
                     StableSort(toolStrips);
+                    if (s_joinAppends)
+                        toolStrips.Reverse();
 
                 }
 
@@ -829,11 +838,14 @@ namespace Nordaza.Scan.App
 
                 toolStripContainer.TopToolStripPanel.Controls.Clear();
 
+                int tabIndex = 0;
                 foreach (int rowNo in toolStripsPerRow.Keys)
 
                 {
 
                     List<ToolStripPlusLocation> toolStrips = (List<ToolStripPlusLocation>)toolStripsPerRow[rowNo];
+                    if (s_joinAppends)
+                        toolStrips[0].strip.Width = 10000;
 
                     foreach (ToolStripPlusLocation stripPlus in toolStrips)
 
@@ -841,7 +853,9 @@ namespace Nordaza.Scan.App
 
                         // Strips are joined in list order per row, and the panel places each one
                         // relative to the strips already in the row, so the sort above decides the
-                        // left-to-right order of the restored row.
+                        // left-to-right order of the restored row; TabIndex keeps the joining order
+                        // for Mono's first layout.
+                        stripPlus.strip.TabIndex = tabIndex++;
                         toolStripContainer.TopToolStripPanel.Join(stripPlus.strip, rowNo);
 
                     }
@@ -1954,6 +1968,8 @@ namespace Nordaza.Scan.App
                     StableSort(toolStrips);
 
                 }
+                if (s_joinAppends)
+                    toolStrips.Reverse();
 
                 allstrips.AddRange(toolStrips);
 
@@ -1977,9 +1993,13 @@ namespace Nordaza.Scan.App
 
 
 
+            int row = -1;
             foreach (ToolStripPlusXLocation loc in sortedRowStrips)
 
             {
+                if (s_joinAppends && loc.row != row)
+                    loc.strip.Width = 10000;
+                row = loc.row;
 
                 // Strips are joined in the order of the list, so the row order and in-row order
                 // produced by GetSortedRowStrips decide the final layout.

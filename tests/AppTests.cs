@@ -333,6 +333,16 @@ namespace Nordaza.Scan.Tests
 			Assert.False(Field<ToolStripItem>(browse, "NavigationPrevPageWrap").Available);
 			Assert.True(Field<ToolStripItem>(browse, "NavigationNextPageWrap").Available);
 			Assert.DoesNotContain(ViewWindowDocumentTree.Id, ((DocumentView)Field<Control>(browse, "m_view")).ShownWindowIds);
+
+			// Shown again, the Page toolbar is back in its place: the shipped rows and order, no overlap.
+			m_app.Click("m_menuViewPageToolbar");
+			Pump();
+			ToolStrip[] strips = Field<ToolStripContainer>(browse, "toolStripContainer1").TopToolStripPanel.Controls.OfType<ToolStrip>()
+				.OrderBy(s => s.Top).ThenBy(s => s.Left).ToArray();
+			int[] tops = strips.Select(s => s.Top).Distinct().ToArray();
+			Assert.Equal(new[] { "toolStripMain 0", "toolStripGlobal 0", "toolStripPage 1", "toolStripDocument 1", "toolStripNavigation 1" },
+				strips.Select(s => s.Name + " " + Array.IndexOf(tops, s.Top)));
+			Assert.DoesNotContain(strips, a => strips.Any(b => a != b && a.Bounds.IntersectsWith(b.Bounds)));
 		}
 
 		// Job 11: layout to a file, reset layout
