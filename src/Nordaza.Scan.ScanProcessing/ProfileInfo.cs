@@ -266,9 +266,9 @@ namespace Nordaza.Scan.ScanProcessing
 		#region Release
 
 		/// <summary>
-		/// Writes each selected document (its pages as PNG files and its index values as
-		/// index.xml) to a new folder below the export sub-profile's Root and removes it from the
-		/// batch.
+		/// Stand-in for the archive server: writes each selected document (its pages as PNG files
+		/// and its index values as index.xml) to a new folder below the export sub-profile's Root
+		/// and removes it from the batch.
 		/// </summary>
 		public void ExecuteRelease(IDocumentSelection selection, IIndexingValues indexingValues, IntPtr hwnd, IManualOperationCallback callback)
 		{

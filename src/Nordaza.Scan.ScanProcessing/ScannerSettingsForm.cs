@@ -1,3 +1,4 @@
+// Part of the scanner stand-in (stubs/scanner): the settings dialog of the feeder folder.
 using System;
 using System.ComponentModel;
 using System.Drawing;
