@@ -110,9 +110,9 @@ namespace Nordaza.Scan.App
 
 		/// <summary>
 		/// Copies the embedded default configuration into the machine configuration when it holds
-		/// no profiles yet; returns the node.
+		/// no profiles yet.
 		/// </summary>
-		private static IConfigNode FillDefaultConfiguration(IConfigNode machineConfig)
+		private static void FillDefaultConfiguration(IConfigNode machineConfig)
 		{
 			if (machineConfig.GetSubNode("Configuration").GetSubNode("Profiles").GetSubNodeNames().Length == 0)
 			{
@@ -123,7 +123,6 @@ namespace Nordaza.Scan.App
 				}
 				ConfigNodeOperations.Copy(machineConfig, defaultConfig);
 			}
-			return machineConfig;
 		}
 
 		#endregion

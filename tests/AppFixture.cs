@@ -100,9 +100,11 @@ namespace Nordaza.Scan.Tests
 			{
 				Manager.Dispose();
 			}
-			// Flags a failed test may leave behind (all static).
+			// Flags a test may leave behind (all static).
 			KeyboardCustomizer.SetEnabled(true);
 			Stock.UndoManager.MultiTransactionOpen = false;
+			Stock.UndoEnabled = true;
+			Stock.StockChangeNotificationOnAddInterval = 0;
 			FieldInfo marker = typeof(MarkerSelectionForm).GetField("MARKER_DEFAULT", BindingFlags.NonPublic | BindingFlags.Static);
 			typeof(MarkerSelectionForm).GetField("s_markerType", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, marker.GetValue(null));
 			foreach (string flag in new[] { "isBackGroundScanning", "isArchiving", "isArchivingStarted" })

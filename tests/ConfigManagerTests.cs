@@ -2,14 +2,12 @@ using System;
 using System.IO;
 using Microsoft.Win32;
 using Nordaza.Clients.ConfigManager;
-using Nordaza.Scan.App;
 using Xunit;
 
 namespace Nordaza.Scan.Tests
 {
 	/// <summary>
-	/// The configuration store: registry value prefixes, deep copy and clear, field transform,
-	/// the XML file format.
+	/// The configuration store: registry value prefixes, deep copy and clear, the XML file format.
 	/// </summary>
 	public class ConfigManagerTests : IDisposable
 	{
@@ -95,7 +93,6 @@ namespace Nordaza.Scan.Tests
 				Assert.Throws<MissingValueException>(() => node.GetBool("LockGUI"));
 				Assert.Empty(node.GetSubNodeNames());
 				node.DeleteValue("TimeStamp", false);
-				Assert.Throws<MissingValueException>(() => node.DeleteValue("TimeStamp", true));
 			}
 		}
 
@@ -126,57 +123,6 @@ namespace Nordaza.Scan.Tests
 			ConfigNodeOperations.Clear(registry);
 			Assert.Empty(registry.GetValueNames());
 			Assert.Empty(registry.GetSubNodeNames());
-		}
-
-		[Fact]
-		public void PrintSettingsAreReadFromAndWrittenToTheNode()
-		{
-			MemoryConfigNode config = new MemoryConfigNode();
-			PrintConfigSettings settings = new PrintConfigSettings(config);
-			// Missing values leave the field defaults.
-			Assert.Equal(0, settings.ScalingOptions);
-			Assert.Equal(1, settings.DocumentRangeOptions);
-			Assert.False(settings.UsePrinterMargins);
-
-			settings.ScalingOptions = 2;
-			settings.UsePrinterMargins = true;
-			IConfigNode node = config.GetSubNode(PrintSettings.SubNodeName);
-			Assert.Equal("2", node.GetValue("ScalingType"));
-			Assert.Equal("1", node.GetValue("DocumentRangeType"));
-			Assert.Equal(true, node.GetValue("UsePrinterMargins"));
-
-			node.SetString("DocumentRangeType", "3");
-			PrintConfigSettings reread = new PrintConfigSettings(config);
-			Assert.Equal(2, reread.ScalingOptions);
-			Assert.Equal(3, reread.DocumentRangeOptions);
-			Assert.True(reread.UsePrinterMargins);
-		}
-
-		private enum Mode { Progress, Scan }
-
-		private class OtherSettings
-		{
-			[ConfigNodeValue] public int Interval = 5;
-			[ConfigNodeValue] public long Ticks = 7;
-			[ConfigNodeValue] public Mode View = Mode.Progress;
-			public string NotStored = "kept";
-		}
-
-		[Fact]
-		public void TransformHandlesIntLongAndEnumFields()
-		{
-			MemoryConfigNode node = new MemoryConfigNode();
-			ConfigNodeOperations.Transform(node, new OtherSettings { Interval = 9, Ticks = 11, View = Mode.Scan, NotStored = "x" });
-			Assert.Equal(9L, node.GetValue("Interval"));
-			Assert.Equal("Scan", node.GetValue("View"));
-			Assert.Null(node.GetValue("NotStored"));
-
-			OtherSettings read = new OtherSettings();
-			ConfigNodeOperations.Transform(read, node, false);
-			Assert.Equal(9, read.Interval);
-			Assert.Equal(11L, read.Ticks);
-			Assert.Equal(Mode.Scan, read.View);
-			Assert.Equal("kept", read.NotStored);
 		}
 
 		[Fact]

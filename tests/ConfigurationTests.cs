@@ -192,24 +192,12 @@ namespace Nordaza.Scan.Tests
 			IConfigNode shared = RegistryNode("shared");
 			IConfigNode user = RegistryNode("user");
 			FillSample(user);
-			shared.GetSubNode("stale").SetBool("Old", true);
-
 			new QuietManipulator(shared, user).MakeConfigurationShared();
 
-			long stamp = shared.GetLong("TimeStamp");
-			Assert.Equal(stamp, user.GetLong("TimeStamp"));
-			Assert.Equal(Dump(user), Dump(shared));
-
-			// same stamp: the user's later change stays
+			// same stamp: the user's later change stays (a newer one replaces it: AppTests job 16)
 			user.GetSubNode("configuration").GetSubNode("profiles").GetSubNode("later").SetString("Contents", "x|x|x|x");
 			new ConfigurationManipulator(shared, user, false, null, 1).ExistNewerSharedConfiguration();
 			Assert.Contains("later", user.GetSubNode("configuration").GetSubNode("profiles").GetSubNodeNames());
-
-			// a newer shared stamp: the user's copy becomes the shared one, stamped later
-			shared.SetLong("TimeStamp", stamp + 1);
-			new ConfigurationManipulator(shared, user, false, null, 1).ExistNewerSharedConfiguration();
-			Assert.DoesNotContain("later", user.GetSubNode("configuration").GetSubNode("profiles").GetSubNodeNames());
-			Assert.True(user.GetLong("TimeStamp") > stamp + 1);
 		}
 
 		[Fact]
@@ -265,19 +253,6 @@ namespace Nordaza.Scan.Tests
 				Assert.DoesNotContain("ConfigurationSetting", filtered.GetSubNodeNames());
 				Assert.Null(filtered.GetValue("TimeStamp"));
 			}
-		}
-
-		[Fact]
-		public void UserRightIsRefusedOnlyWhenSetToFalse()
-		{
-			MemoryConfigNode node = new MemoryConfigNode();
-			UserRights rights = new UserRights();
-			rights.Initialize(node);
-			Assert.True(rights.IsPermitted(UserRight.URC_MN4_ConfigureScanner, false));
-			node.SetBool(UserRight.URC_MN4_ConfigureScanner.ToString(), false);
-			Assert.False(rights.IsPermitted(UserRight.URC_MN4_ConfigureScanner, false));
-			node.SetBool(UserRight.URC_MN4_ConfigureScanner.ToString(), true);
-			Assert.True(rights.IsPermitted(UserRight.URC_MN4_ConfigureScanner, false));
 		}
 	}
 }

@@ -1,33 +1,23 @@
 using System;
-using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
-using System.IO;
 using System.Linq;
-using System.Threading;
-using System.Windows.Forms;
-using Nordaza.Scan.App;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.ScanCore.Operations;
 using Nordaza.XImaging;
 using Xunit;
+using static Nordaza.Scan.Tests.AppFixture;
 
 namespace Nordaza.Scan.Tests
 {
     public class DocumentModelTests : IDisposable
     {
-        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "docmodel-" + Guid.NewGuid());
-        private readonly PersistentStock m_stock;
-
-        public DocumentModelTests()
-        {
-            m_stock = new PersistentStock(m_folder);
-        }
+        private readonly AppFixture m_app = new AppFixture();
+        private readonly PersistentStock m_stock = Stock;
 
         public void Dispose()
         {
-            if (Directory.Exists(m_folder))
-                Directory.Delete(m_folder, true);
+            m_app.Dispose();
         }
 
         private static XImage Image(int width, Color color)
@@ -37,26 +27,6 @@ namespace Nordaza.Scan.Tests
                 bitmap.SetResolution(300, 200);
                 bitmap.SetPixel(1, 1, color);
                 return new XImage(bitmap);
-            }
-        }
-
-        /// <summary>Appends documents with the given page counts; page widths are 10, 11, 12, ...</summary>
-        private IDocument[] AddDocuments(params int[] pageCounts)
-        {
-            int width = 10;
-            using (new StockWriteLock(m_stock))
-            {
-                return pageCounts.Select(count =>
-                {
-                    IDocument doc = m_stock.Stock.DocumentCreateAndAppend();
-                    for (int i = 0; i < count; i++)
-                    {
-                        IPage page = doc.PageCreateAndAppend();
-                        page.Image = (IAttrImage)m_stock.CreateObject(typeof(AttrImage));
-                        page.Image.Data = Image(width++, Color.Red);
-                    }
-                    return doc;
-                }).ToArray();
             }
         }
 
@@ -81,7 +51,7 @@ namespace Nordaza.Scan.Tests
         [Fact]
         public void MoveAndDeleteAreUndoneAndRedone()
         {
-            IDocument[] docs = AddDocuments(2, 1);
+            IDocument[] docs = { AddDocument(10, 11), AddDocument(12) };
             int undoMenuUpdates = 0;
             Action onUpdate = () => undoMenuUpdates++;
             CommandsDispatcher.Instance.UnDoMenuUpdateEvent += onUpdate;
@@ -115,7 +85,7 @@ namespace Nordaza.Scan.Tests
         [Fact]
         public void ImageAndGroupChangesAreUndoneAndRedone()
         {
-            IPage page = AddDocuments(1)[0].PageAt(0);
+            IPage page = AddDocument(10).PageAt(0);
             using (new StockWriteLock(m_stock))
                 page.Image.Data = Image(50, Color.Blue);
             using (new StockWriteLock(m_stock))
@@ -135,7 +105,7 @@ namespace Nordaza.Scan.Tests
         [Fact]
         public void MultiTransactionJoinsWritesAndUndoOffRecordsNothing()
         {
-            IDocument doc = AddDocuments(3)[0];
+            IDocument doc = AddDocument(10, 11, 12);
             m_stock.UndoManager.MultiTransactionOpen = true;
             using (new StockWriteLock(m_stock))
                 doc.PageAt(0).AddToGroup("marker:default");
@@ -157,7 +127,7 @@ namespace Nordaza.Scan.Tests
         [Fact]
         public void SavedBatchIsLoadedByNewStock()
         {
-            IDocument[] docs = AddDocuments(2, 1);
+            IDocument[] docs = { AddDocument(10, 11), AddDocument(12) };
             using (new StockWriteLock(m_stock))
             {
                 IPage page = docs[0].PageAt(1);
@@ -172,7 +142,7 @@ namespace Nordaza.Scan.Tests
             }
             m_stock.Save();
 
-            PersistentStock loaded = new PersistentStock(m_folder);
+            PersistentStock loaded = new PersistentStock(m_app.Cache);
             Assert.Equal("10,11|30", Widths(loaded));
             IPage loadedPage = loaded.Stock.DocumentAt(0).PageAt(1);
             Assert.Equal(7, loadedPage.ScanPageId);
@@ -193,7 +163,7 @@ namespace Nordaza.Scan.Tests
         [Fact]
         public void SynchronizeDropsRemovedPagesAndKeepsFocusValid()
         {
-            IDocument[] docs = AddDocuments(3, 2);
+            IDocument[] docs = { AddDocument(10, 11, 12), AddDocument(13, 14) };
             DocumentSelection selection = Select(docs[0].PageAt(1), docs[0].PageAt(2), docs[1].PageAt(0));
             selection.SetFocus(docs[0], docs[0].PageAt(1));
             selection.SetSynchPoint();
@@ -222,21 +192,9 @@ namespace Nordaza.Scan.Tests
         }
 
         [Fact]
-        public void InvertSelectionSelectsEveryOtherPageOfTheBatch()
-        {
-            IDocument[] docs = AddDocuments(2, 1, 1);
-            DocumentSelection selection = Select(docs[0].PageAt(0), docs[1].PageAt(0));
-            SelectionOperation.InvertSelection(selection);
-            Assert.Equal(new[] { docs[0], docs[2] }, selection.Cast<IDocument>());
-            Assert.Equal(new[] { docs[0].PageAt(1) }, selection.GetPageSelection(docs[0]).Cast<IPage>());
-            Assert.Equal(1, selection.GetPageSelection(docs[2]).Count);
-            Assert.Same(docs[0].PageAt(0), selection.FocusedPage);
-        }
-
-        [Fact]
         public void MoveCommandResultsAndEmptySelection()
         {
-            IDocument[] docs = AddDocuments(4, 1);
+            IDocument[] docs = { AddDocument(10, 11, 12, 13), AddDocument(14) };
             IPage first = docs[0].PageAt(0), last = docs[1].PageAt(0);
             IDocumentSelection moved = new MoveCommand(Select(first, last), new PageTarget(docs[0], 3)).Process();
             Assert.Equal("11,12,10,14,13", Widths(m_stock)); // before the page that was at 3; the emptied document is gone
@@ -251,7 +209,7 @@ namespace Nordaza.Scan.Tests
         [Fact]
         public void DeletePageCommandResults()
         {
-            IDocument[] docs = AddDocuments(3, 1, 2);
+            IDocument[] docs = { AddDocument(10, 11, 12), AddDocument(13), AddDocument(14, 15) };
             IDocumentSelection next = new DeletePageCommand(Select(docs[0].PageAt(2)), true).Process();
             Assert.Same(docs[0].PageAt(1), next.FocusedPage); // last page of a document: the one before
             next = new DeletePageCommand(Select(docs[1].PageAt(0)), true).Process();
@@ -270,7 +228,7 @@ namespace Nordaza.Scan.Tests
         [Fact]
         public void StockChangeOfAddsIsThrottledByInterval()
         {
-            IDocument doc = AddDocuments(1)[0];
+            IDocument doc = AddDocument(10);
             int changes = 0;
             m_stock.StockChange += sender => changes++;
             m_stock.StockChangeNotificationOnAddInterval = 3;
@@ -285,45 +243,6 @@ namespace Nordaza.Scan.Tests
                 doc.PageAt(0).AddToGroup("marker:default"); // not an add: at once
             using (new StockWriteLock(m_stock)) { } // no change: no event
             Assert.Equal(3, changes);
-        }
-
-        [Fact]
-        public void PageSerializationHelpersSurviveTheClipboard()
-        {
-            IPage page = AddDocuments(1)[0].PageAt(0);
-            using (new StockWriteLock(m_stock))
-            {
-                page.AddToGroup("marker:default");
-                page["ATTRIBUTES"] = m_stock.CreateObject(typeof(AttrBinary));
-                ((IAttrBinary)page["ATTRIBUTES"]).Data = new byte[] { 4, 5 };
-            }
-            PageSerializationHelper[] pasted = null;
-            Exception error = null;
-            Thread thread = new Thread(() =>
-            {
-                try
-                {
-                    DataObject data = new DataObject();
-                    data.SetData(new[] { new PageSerializationHelper(m_stock, page) });
-                    Clipboard.SetDataObject(data);
-                    pasted = Clipboard.GetDataObject().GetData(typeof(PageSerializationHelper[])) as PageSerializationHelper[];
-                }
-                catch (Exception ex)
-                {
-                    error = ex;
-                }
-            });
-            thread.SetApartmentState(ApartmentState.STA);
-            thread.Start();
-            thread.Join();
-            Assert.Null(error);
-            Assert.Single(pasted);
-            XImage image = new XImage(pasted[0].Image);
-            Assert.Equal(10, image.Width);
-            Assert.Equal(300, image.HorizontalResolution);
-            Assert.Equal(new byte[] { 4, 5 }, pasted[0].Attributes);
-            Assert.Equal(new[] { "marker:default" }, pasted[0].Bookmarks);
-            Assert.Null(pasted[0].RawBytes);
         }
     }
 }

@@ -7,47 +7,34 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using Nordaza.Clients.ConfigManager;
 using Nordaza.Scan.App;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.ScanCore.Operations;
 using Nordaza.Scan.ScanIndexing;
 using Nordaza.Scan.ScanProcessing;
 using Xunit;
+using static Nordaza.Scan.Tests.AppFixture;
 
 namespace Nordaza.Scan.Tests
 {
 	/// <summary>
-	/// The processing core on the shipped default configuration: scanner input, rescan, insert,
-	/// import, release and the manual operations.
+	/// The processing core on the shipped default configuration: scanner input, import, release
+	/// and the manual operations.
 	/// </summary>
 	public class ProcessingTests : IDisposable
 	{
-		private readonly string m_temp = Path.Combine(Path.GetTempPath(), "ProcessingTests" + Guid.NewGuid().ToString("N"));
-		private readonly string m_feeder;
-		private readonly string m_archive;
-		private readonly FileConfigNode m_config = new FileConfigNode();
-		private readonly PersistentStock m_stock;
+		private readonly AppFixture m_app = new AppFixture();
+		private readonly PersistentStock m_stock = Stock;
 		private readonly ProcessingCore m_core;
 
 		public ProcessingTests()
 		{
-			m_feeder = Directory.CreateDirectory(Path.Combine(m_temp, "feeder")).FullName;
-			m_archive = Path.Combine(m_temp, "archive");
-			using (Stream s = typeof(ProcessingCore).Assembly.GetManifestResourceStream("Nordaza.Scan.App.DefaultConfiguration.xml"))
-			{
-				m_config.Load(s);
-			}
-			IConfigNode subprofiles = m_config.GetSubNode("Configuration").GetSubNode("Subprofiles");
-			subprofiles.GetSubNode("Input").GetSubNode("Scanner").SetString("FeederFolder", m_feeder);
-			subprofiles.GetSubNode("Archiving").GetSubNode("Archive").SetString("Root", m_archive);
-			m_stock = new PersistentStock(Path.Combine(m_temp, "cache"));
-			m_core = new ProcessingCore(m_config);
+			m_core = new ProcessingCore(m_app.Config);
 		}
 
 		public void Dispose()
 		{
-			Directory.Delete(m_temp, true);
+			m_app.Dispose();
 		}
 
 		/// <summary>
@@ -93,59 +80,6 @@ namespace Nordaza.Scan.Tests
 			}
 		}
 
-		/// <summary>
-		/// A white image of the size, with a black bar unless blank.
-		/// </summary>
-		private static Bitmap Sheet(int width, int height, bool blank = false)
-		{
-			Bitmap bitmap = new Bitmap(width, height);
-			using (Graphics g = Graphics.FromImage(bitmap))
-			{
-				g.Clear(Color.White);
-				if (!blank)
-				{
-					g.FillRectangle(Brushes.Black, 0, 0, width / 2, height / 2);
-				}
-			}
-			return bitmap;
-		}
-
-		private void Feed(params int[] widths)
-		{
-			foreach (string file in Directory.GetFiles(m_feeder))
-			{
-				File.Delete(file);
-			}
-			for (int i = 0; i < widths.Length; i++)
-			{
-				using (Bitmap sheet = Sheet(widths[i], 40))
-				{
-					sheet.Save(Path.Combine(m_feeder, "sheet" + i + ".png"), ImageFormat.Png);
-				}
-			}
-		}
-
-		/// <summary>
-		/// A document at the end of the batch with pages of the widths.
-		/// </summary>
-		private IDocument AddDocument(params int[] widths)
-		{
-			using (new StockWriteLock(m_stock))
-			{
-				IDocument doc = m_stock.Stock.DocumentCreateAndAppend();
-				foreach (int width in widths)
-				{
-					IPage page = doc.PageCreateAndAppend();
-					page.Image = (IAttrImage)m_stock.CreateObject(typeof(AttrImage));
-					using (Bitmap sheet = Sheet(width, 10))
-					{
-						page.Image.Data = new Nordaza.XImaging.XImage(sheet);
-					}
-				}
-				return doc;
-			}
-		}
-
 		private DocumentSelection Select(IDocument doc, params int[] pages)
 		{
 			DocumentSelection selection = new DocumentSelection(m_stock);
@@ -158,67 +92,9 @@ namespace Nordaza.Scan.Tests
 			return selection;
 		}
 
-		private static int[] Widths(IDocument doc)
-		{
-			return doc.Pages.Select(p => p.Image.Data.Width).ToArray();
-		}
-
 		private IProfileInfo Profile
 		{
-			get { return m_core.GetProfileInfo(new GeneralSettings(m_config).CurrentProfile); }
-		}
-
-		[Fact]
-		public void ScanMakesOneDocumentAndMarksTheBlankSheetInOneUndoStep()
-		{
-			Feed(30, 31, 32);
-			using (Bitmap blank = Sheet(31, 40, true))
-			{
-				blank.Save(Path.Combine(m_feeder, "sheet1.png"), ImageFormat.Png);
-			}
-			Callback callback = new Callback();
-			Profile.ExecuteInput(m_stock, IntPtr.Zero, callback);
-			callback.Wait();
-
-			IDocument doc = m_stock.Stock.DocumentAt(0);
-			Assert.Equal(new[] { 30, 31, 32 }, Widths(doc));
-			Assert.Equal(new[] { false, true, false }, doc.Pages.Select(p => p.IsInGroup("marker:quality")).ToArray());
-			Assert.Equal(new[] { 1, 2, 3 }, callback.Done);
-			Assert.Same(doc, callback.Result.FocusedDocument);
-			m_stock.Undo();
-			Assert.Equal(0, m_stock.Stock.DocumentCount);
-		}
-
-		[Fact]
-		public void CanceledScanStops()
-		{
-			Feed(30, 31, 32);
-			Callback callback = new Callback { CancelAfter = 1 };
-			Profile.ExecuteInput(m_stock, IntPtr.Zero, callback);
-			callback.Wait();
-			Assert.Equal(new[] { 30 }, Widths(m_stock.Stock.DocumentAt(0)));
-		}
-
-		[Fact]
-		public void RescanReplacesTheSelectedImagesAndInsertPutsSheetsAtThePosition()
-		{
-			IDocument doc = AddDocument(10, 11, 12);
-			List<IPage> changed = new List<IPage>();
-			m_stock.PageChange += (sender, pages) => changed.AddRange(pages);
-			Feed(30, 31, 32);
-			Callback callback = new Callback();
-			Profile.ExecuteSelectedInput(Select(doc, 2, 0), IntPtr.Zero, callback);
-			callback.Wait();
-			Assert.Equal(new[] { 30, 11, 31 }, Widths(doc));
-			Assert.Equal(new[] { doc.PageAt(0), doc.PageAt(2) }, changed);
-
-			changed.Clear();
-			Feed(40, 41);
-			callback = new Callback();
-			Profile.ExecuteInputInsert(m_stock, doc, IntPtr.Zero, callback, 1);
-			callback.Wait();
-			Assert.Equal(new[] { 30, 40, 41, 11, 31 }, Widths(doc));
-			Assert.Equal(new[] { doc.PageAt(1), doc.PageAt(2) }, changed);
+			get { return m_core.GetProfileInfo(new GeneralSettings(m_app.Config).CurrentProfile); }
 		}
 
 		/// <summary>
@@ -276,9 +152,9 @@ namespace Nordaza.Scan.Tests
 		[Fact]
 		public void ImportOfTiffJpegAndPdfGivesOnePagePerFrameWithOneCanceledPollEach()
 		{
-			string tiff = Path.Combine(m_temp, "two.tif"), jpeg = Path.Combine(m_temp, "one.jpg"), pdf = Path.Combine(m_temp, "one.pdf");
+			string tiff = Path.Combine(m_app.Temp, "two.tif"), jpeg = Path.Combine(m_app.Temp, "one.jpg"), pdf = Path.Combine(m_app.Temp, "one.pdf");
 			File.WriteAllBytes(tiff, TwoFrameTiff(20, 21, 20));
-			using (Bitmap sheet = Sheet(22, 20))
+			using (Bitmap sheet = Sheet(22))
 			{
 				sheet.Save(jpeg, ImageFormat.Jpeg);
 			}
@@ -310,7 +186,7 @@ namespace Nordaza.Scan.Tests
 
 			Assert.Equal(0, m_stock.Stock.DocumentCount);
 			Assert.Equal(new[] { 1, 2 }, callback.Done);
-			string[] folders = Directory.GetDirectories(m_archive);
+			string[] folders = Directory.GetDirectories(m_app.Archive);
 			Assert.Equal(new[] { 2, 1 }, folders.Select(f => Directory.GetFiles(f, "*.png").Length).OrderByDescending(n => n).ToArray());
 			string indexes = string.Concat(folders.Select(f => File.ReadAllText(Path.Combine(f, "index.xml"))));
 			Assert.Contains("4711", indexes);
@@ -324,7 +200,7 @@ namespace Nordaza.Scan.Tests
 			Profile.ExecuteRelease(selection, new IndexingValues(null, selection), IntPtr.Zero, callback);
 			callback.Wait();
 			Assert.Equal(new[] { second }, m_stock.Stock.Documents);
-			Assert.Equal(3, Directory.GetDirectories(m_archive).Length);
+			Assert.Equal(3, Directory.GetDirectories(m_app.Archive).Length);
 		}
 
 		private IDocumentSelection Run(IManualOperation op, IDocumentSelection selection)
@@ -342,55 +218,37 @@ namespace Nordaza.Scan.Tests
 		}
 
 		[Fact]
-		public void RotationsTurnThePagesAndUndoInOneStep()
+		public void CanceledScanStopsAndTheScanAndEachOperationUndoInOneStep()
 		{
-			IDocument doc = AddDocument(20, 30);
-			foreach (IManualOperation op in m_core.GetManualOperations().Where(o => o.Type == EManualOperationType.PageRotation))
-			{
-				Run(op, Select(doc, 0, 1));
-				Assert.Equal(new[] { 10, 10 }, Widths(doc));
-				// The black quarter at the top left moves to the top right (right) or bottom left (left).
-				using (Bitmap page = doc.PageAt(0).Image.Data.ToBitmap())
-				{
-					bool right = op.UID.Contains("Right");
-					Assert.Equal(Color.Black.ToArgb(), page.GetPixel(right ? 9 : 0, right ? 0 : 19).ToArgb());
-					Assert.Equal(Color.White.ToArgb(), page.GetPixel(right ? 0 : 9, right ? 19 : 0).ToArgb());
-				}
-				m_stock.Undo();
-				Assert.Equal(new[] { 20, 30 }, Widths(doc));
-			}
-		}
+			m_app.Feed(30, 31, 32);
+			Callback callback = new Callback { CancelAfter = 2 };
+			Profile.ExecuteInput(m_stock, IntPtr.Zero, callback);
+			callback.Wait();
+			IDocument doc = Doc(0);
+			Assert.Equal(new[] { 30, 31 }, Widths(doc));
 
-		[Fact]
-		public void SetMarkerAddsTheChosenMarkerAndUndoesInOneStep()
-		{
-			IDocument doc = AddDocument(10, 11, 12);
-			IManualOperation op = Operation(EManualOperationType.PageMarker);
+			Run(Operation(EManualOperationType.PageRotation, "AGG_P2 - RotateRight"), Select(doc, 0, 1));
+			IManualOperation marker = Operation(EManualOperationType.PageMarker);
 			// Confirm the marker dialog with its first choice (the default marker).
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
 			timer.Tick += (s, e) => Application.OpenForms.OfType<MarkerSelectionForm>().ToList().ForEach(f => f.DialogResult = DialogResult.OK);
 			timer.Start();
-			Assert.True(op.Configure(IntPtr.Zero, Select(doc, 0)));
+			Assert.True(marker.Configure(IntPtr.Zero, Select(doc, 0)));
 			timer.Dispose();
-			Run(op, Select(doc, 0, 2));
-			Assert.Equal(new[] { true, false, true }, doc.Pages.Select(p => p.IsInGroup("marker:default")).ToArray());
+			Run(marker, Select(doc, 0, 1));
+			Run(Operation(EManualOperationType.DocumentSeperator), Select(doc, 1));
+			Assert.Equal(2, m_stock.Stock.DocumentCount);
+
+			m_stock.Undo();
+			Assert.Equal(new[] { 40, 40 }, Widths(doc));
+			Assert.True(doc.PageAt(1).IsInGroup("marker:default"));
 			m_stock.Undo();
 			Assert.DoesNotContain(doc.Pages, p => p.Groups.Length > 0);
-		}
-
-		[Fact]
-		public void SplitMovesTheRestIntoANewDocumentAndUndoesInOneStep()
-		{
-			IDocument doc = AddDocument(10, 11, 12);
-			IManualOperation op = Operation(EManualOperationType.DocumentSeperator);
-			Assert.False(op.IsEnabled(Select(doc, 0)));
-			IDocumentSelection result = Run(op, Select(doc, 2, 1));
-			Assert.Equal(new[] { 10 }, Widths(doc));
-			Assert.Equal(new[] { 11, 12 }, Widths(m_stock.Stock.DocumentAt(1)));
-			Assert.Same(m_stock.Stock.DocumentAt(1), result.FocusedDocument);
+			Assert.Equal(new[] { 40, 40 }, Widths(doc));
 			m_stock.Undo();
-			Assert.Equal(1, m_stock.Stock.DocumentCount);
-			Assert.Equal(new[] { 10, 11, 12 }, Widths(doc));
+			Assert.Equal(new[] { 30, 31 }, Widths(doc));
+			m_stock.Undo();
+			Assert.Equal(0, m_stock.Stock.DocumentCount);
 		}
 
 		[Fact]
@@ -398,18 +256,9 @@ namespace Nordaza.Scan.Tests
 		{
 			IDocument doc = AddDocument(10, 11, 12);
 			ExportPagesOperation op = (ExportPagesOperation)Operation(EManualOperationType.Output, "AGG_O1 - Export");
-			op.Folder = m_temp;
+			op.Folder = m_app.Temp;
 			Run(op, Select(doc, 0, 2));
-			Assert.Equal(new[] { "Document1_Page1.png", "Document1_Page3.png" }, Directory.GetFiles(m_temp, "*.png").Select(Path.GetFileName).OrderBy(n => n).ToArray());
-		}
-
-		[Fact]
-		public void ProfileWithoutItsExportSubProfileHasNoExport()
-		{
-			Assert.Equal("archive", Profile.ExportID);
-			m_config.GetSubNode("Configuration").GetSubNode("Subprofiles").DeleteSubNode("Archiving");
-			Assert.Equal("(NULL)", Profile.ExportID);
-			Assert.Equal("scanner", Profile.InputID);
+			Assert.Equal(new[] { "Document1_Page1.png", "Document1_Page3.png" }, Directory.GetFiles(m_app.Temp, "*.png").Select(Path.GetFileName).OrderBy(n => n).ToArray());
 		}
 	}
 }

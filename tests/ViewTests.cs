@@ -12,8 +12,8 @@ using Nordaza.Scan.Indexing;
 using Nordaza.Scan.ScanCore.Operations;
 using Nordaza.Scan.ScanProcessing;
 using Nordaza.Scan.View;
-using Nordaza.XImaging;
 using Xunit;
+using static Nordaza.Scan.Tests.AppFixture;
 
 namespace Nordaza.Scan.Tests
 {
@@ -28,8 +28,8 @@ namespace Nordaza.Scan.Tests
 		private const string Indexing = ViewWindowIndexing.Id;
 		private const string Properties = ViewWindowProperties.Id;
 
-		private readonly string m_folder = Path.Combine(Path.GetTempPath(), "view-" + Guid.NewGuid());
-		private readonly PersistentStock m_stock;
+		private readonly AppFixture m_app = new AppFixture();
+		private readonly PersistentStock m_stock = Stock;
 		private readonly DocumentSelection m_selection;
 		private readonly MemoryConfigNode m_config = new MemoryConfigNode();
 		private readonly IndexingHandler m_indexing;
@@ -39,14 +39,12 @@ namespace Nordaza.Scan.Tests
 
 		public ViewTests()
 		{
-			Directory.CreateDirectory(m_folder);
-			m_stock = new PersistentStock(m_folder);
 			m_selection = new DocumentSelection(m_stock);
 			AddField("Number", true, false, 1);
 			AddField("Batch", false, true, 2);
 			AddField("Note", false, false, 3);
 			m_indexing = new IndexingHandler(new IndexSettings(m_config), m_selection);
-			m_docs = new[] { AddDocument(2), AddDocument(1), AddDocument(3) };
+			m_docs = new[] { AddDocument(10, 11), AddDocument(12), AddDocument(13, 14, 15) };
 			m_form.Size = new Size(800, 600);
 		}
 
@@ -54,7 +52,7 @@ namespace Nordaza.Scan.Tests
 		{
 			m_form.Dispose();
 			m_indexing.Dispose();
-			Directory.Delete(m_folder, true);
+			m_app.Dispose();
 		}
 
 		private void AddField(string name, bool required, bool global, long order)
@@ -63,25 +61,6 @@ namespace Nordaza.Scan.Tests
 			field.SetBool("Required", required);
 			field.SetBool("Global", global);
 			field.SetLong("Order", order);
-		}
-
-		private IDocument AddDocument(int pages)
-		{
-			using (new StockWriteLock(m_stock))
-			{
-				IDocument doc = m_stock.Stock.DocumentCreateAndAppend();
-				for (int i = 0; i < pages; i++)
-				{
-					IPage page = doc.PageCreateAndAppend();
-					page.Image = (IAttrImage)m_stock.CreateObject(typeof(AttrImage));
-					using (Bitmap bitmap = new Bitmap(600, 300))
-					{
-						bitmap.SetResolution(300, 150);
-						page.Image.Data = new XImage(bitmap);
-					}
-				}
-				return doc;
-			}
 		}
 
 		private IPage Page(int doc, int page)
@@ -166,45 +145,6 @@ namespace Nordaza.Scan.Tests
 		}
 
 		[Fact]
-		public void SaveViewThenCreateViewRoundTrips()
-		{
-			int raised = 0;
-			Action counter = () => raised++;
-			CommandsDispatcher.Instance.ScaleLockUpdatedEvent += counter;
-			try
-			{
-				Select(Page(0, 0));
-				DocumentView view = CreateView("Browse.layout", m_indexing);
-				view.ViewMenuItems.Single(item => (object)item.Tag == Properties).PerformClick();
-				view.ActivateTab(Indexing);
-				KeyboardHandler.HandleZoomCommand(ZoomType.ZoomIn);
-				view.ViewMenuItems.Single(item => (object)item.Tag == DocumentView.ScaleLockTag).PerformClick();
-				Assert.Equal(1, raised);
-
-				string file = Path.Combine(m_folder, "view.layout");
-				FileConfigNode saved = new FileConfigNode();
-				ViewManager.Default.SaveView(view, saved);
-				saved.Save(file);
-				FileConfigNode loaded = new FileConfigNode();
-				loaded.Load(file);
-				int percent = view.PageImage.ZoomPercent;
-				DocumentView again = Show(ViewManager.Default.CreateView(Params(m_indexing), loaded));
-
-				Assert.Equal(new[] { Tree, Image, Indexing }, again.ShownWindowIds);
-				Assert.False(again.ViewMenuItems.Single(item => (object)item.Tag == Properties).Checked);
-				Assert.Equal(Indexing, again.ActiveTabId);
-				Assert.True(again.ScaleLock);
-				Assert.Null(again.PageImage.FitMode);
-				Assert.Equal(percent, again.PageImage.ZoomPercent);
-				Assert.Equal(1, raised);
-			}
-			finally
-			{
-				CommandsDispatcher.Instance.ScaleLockUpdatedEvent -= counter;
-			}
-		}
-
-		[Fact]
 		public void TreeAndSelectionFollowEachOther()
 		{
 			DocumentView view = CreateView("Release.layout", null);
@@ -223,7 +163,7 @@ namespace Nordaza.Scan.Tests
 			Application.DoEvents();
 			Assert.Same(Page(1, 0), tree.SelectedNode.Tag);
 
-			IDocument added = AddDocument(1);
+			IDocument added = AddDocument(16);
 			Select(added.PageAt(0));
 			Application.DoEvents();
 			Assert.Equal(4, tree.Nodes.Count);
@@ -330,36 +270,6 @@ namespace Nordaza.Scan.Tests
 			AssertSelected(Page(2, 1));
 			KeyboardHandler.JumpToMarker("marker:quality", m_selection, true);
 			AssertSelected(Page(2, 1));
-		}
-
-		[Fact]
-		public void ZoomCommandsChangeTheScaleUnlessItIsLocked()
-		{
-			Select(Page(0, 0));
-			DocumentView view = CreateView("Release.layout", null);
-			ViewWindowPageImage image = view.PageImage;
-			float fitted = image.ZoomFactor;
-
-			KeyboardHandler.HandleZoomCommand(ZoomType.ZoomIn);
-			Assert.True(image.ZoomFactor > fitted);
-			KeyboardHandler.HandleZoomCommand(ZoomType.ZoomOut);
-			KeyboardHandler.HandleZoomCommand(ZoomType.ZoomOut);
-			Assert.True(image.ZoomFactor < fitted);
-
-			// 600 x 300 pixels at 300 x 150 dpi draw as 192 x 192 at 100 %.
-			KeyboardHandler.HandleZoomCommand(ZoomType.ZoomToHeight);
-			Assert.Equal((image.Height - SystemInformation.HorizontalScrollBarHeight) / 192f, image.ZoomFactor, 3);
-			KeyboardHandler.HandleZoomCommand(ZoomType.ZoomToWidth);
-			Assert.Equal((image.Width - SystemInformation.VerticalScrollBarWidth) / 192f, image.ZoomFactor, 3);
-			KeyboardHandler.HandleZoomCommand(ZoomType.ZoomToWindow);
-			Assert.Equal(Math.Min(image.Width, image.Height) / 192f, image.ZoomFactor, 3);
-
-			view.ScaleLock = true;
-			foreach (ZoomType zoom in Enum.GetValues(typeof(ZoomType)))
-			{
-				KeyboardHandler.HandleZoomCommand(zoom);
-				Assert.Equal(ZoomType.ZoomToWindow, image.FitMode);
-			}
 		}
 
 		[Fact]

@@ -41,46 +41,27 @@ namespace Nordaza.Clients.ConfigManager
 
 		/// <summary>
 		/// Sets each public field of target marked [ConfigNodeValue] from the node's value of the
-		/// field's name. A missing value leaves the field as it is, or throws MissingValueException if
-		/// throwOnMissing is set. Field types: string, long, int, bool, enum.
+		/// field's name. A missing value leaves the field as it is (the caller passes
+		/// throwOnMissing false). Field types: string, bool.
 		/// </summary>
 		public static void Transform(object target, IConfigNode source, bool throwOnMissing)
 		{
 			foreach (FieldInfo field in GetValueFields(target))
 			{
 				object value = source.GetValue(field.Name);
-				if (value == null)
-				{
-					if (throwOnMissing)
-						throw new MissingValueException(field.Name);
-					continue;
-				}
-				if (field.FieldType.IsEnum)
-					field.SetValue(target, Enum.Parse(field.FieldType, ToText(value)));
-				else
+				if (value != null)
 					field.SetValue(target, Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
 			}
 		}
 
 		/// <summary>
-		/// Writes each public field of source marked [ConfigNodeValue] to the node under the field's
-		/// name: strings and enums (by name) as string, int and long as long, bool as bool. A null
-		/// field removes the value.
+		/// Writes each public field of source marked [ConfigNodeValue] (string or bool, not null) to
+		/// the node under the field's name.
 		/// </summary>
 		public static void Transform(IConfigNode destination, object source)
 		{
 			foreach (FieldInfo field in GetValueFields(source))
-			{
-				object value = field.GetValue(source);
-				if (value == null)
-					destination.DeleteValue(field.Name, false);
-				else if (value is Enum)
-					destination.SetString(field.Name, value.ToString());
-				else if (value is int)
-					destination.SetLong(field.Name, (int)value);
-				else
-					destination.SetValue(field.Name, value);
-			}
+				destination.SetValue(field.Name, field.GetValue(source));
 		}
 
 		#endregion

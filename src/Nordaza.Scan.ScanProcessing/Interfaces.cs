@@ -23,14 +23,11 @@ namespace Nordaza.Scan.ScanProcessing
     }
 
     /// <summary>
-    /// Kinds of sub-profiles a profile is made of.
+    /// Kinds of sub-profiles (the export one is the only one looked up).
     /// </summary>
     public enum ESubProfileType
     {
         none,
-        SPT_Input,
-        SPT_Processing,
-        SPT_Storage,
         SPT_Export
     }
 
@@ -105,8 +102,6 @@ namespace Nordaza.Scan.ScanProcessing
     /// </summary>
     public interface ISubProfileInfo
     {
-        ESubProfileType Type { get; }
-        string UID { get; }
         string Name { get; }
         string Server { get; }
         string Root { get; }

@@ -10,6 +10,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Xml;
 using Nordaza.Clients.ConfigManager;
+using Nordaza.Scan.App;
 using Nordaza.Scan.DocumentModel;
 using Nordaza.Scan.Scanner;
 using Nordaza.Scan.ScanCore.Operations;
@@ -25,17 +26,12 @@ namespace Nordaza.Scan.ScanProcessing
 	{
 		#region Fields
 
-		/// <summary>
-		/// The ID of a sub-profile the profile does not have.
-		/// </summary>
-		public const string InvalidID = "(NULL)";
-
 		private const string QualityMarker = "marker:quality";
 
 		private IConfigNode m_machineConfig;
 		private string m_uid;
-		private string m_inputID = InvalidID;
-		private string m_exportID = InvalidID;
+		private string m_inputID = AppGlobals.InvalidUID;
+		private string m_exportID = AppGlobals.InvalidUID;
 		private bool m_rescan;
 		/// <summary>
 		/// The feeder folder a rescan's settings replaced; put back by RestoreInputSubProfile.
@@ -55,10 +51,10 @@ namespace Nordaza.Scan.ScanProcessing
 			if (profile != null)
 			{
 				string[] contents = (profiles.GetSubNode(profile).GetValue("Contents") as string ?? "").Split('|');
-				m_inputID = ProcessingCore.FindSubNode(SubProfiles("Input"), contents[0]) ?? InvalidID;
+				m_inputID = ProcessingCore.FindSubNode(SubProfiles("Input"), contents[0]) ?? AppGlobals.InvalidUID;
 				if (contents.Length > 3)
 				{
-					m_exportID = ProcessingCore.FindSubNode(SubProfiles("Archiving"), contents[3]) ?? InvalidID;
+					m_exportID = ProcessingCore.FindSubNode(SubProfiles("Archiving"), contents[3]) ?? AppGlobals.InvalidUID;
 				}
 			}
 		}
@@ -92,7 +88,7 @@ namespace Nordaza.Scan.ScanProcessing
 		/// </summary>
 		public string ExporterName
 		{
-			get { return m_exportID == InvalidID ? "" : m_exportID; }
+			get { return m_exportID == AppGlobals.InvalidUID ? "" : m_exportID; }
 		}
 
 		/// <summary>
@@ -100,7 +96,7 @@ namespace Nordaza.Scan.ScanProcessing
 		/// </summary>
 		public string ScannerName
 		{
-			get { return m_inputID == InvalidID ? "" : InputNode.GetValue("Scanner") as string ?? m_inputID; }
+			get { return m_inputID == AppGlobals.InvalidUID ? "" : InputNode.GetValue("Scanner") as string ?? m_inputID; }
 		}
 
 		/// <summary>

@@ -18,16 +18,6 @@ namespace Nordaza.Scan.ScanProcessing
 			m_node = node;
 		}
 
-		public ESubProfileType Type
-		{
-			get { return ESubProfileType.SPT_Export; }
-		}
-
-		public string UID
-		{
-			get { return m_uid; }
-		}
-
 		public string Name
 		{
 			get { return m_uid; }
