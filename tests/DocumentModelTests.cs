@@ -135,9 +135,7 @@ namespace Nordaza.Scan.Tests
                 page.AddToGroup("marker:quality");
                 page["ATTRIBUTES"] = m_stock.CreateObject(typeof(AttrBinary));
                 ((IAttrBinary)page["ATTRIBUTES"]).Data = new byte[] { 1, 2, 3 };
-                page["Note"] = "text";
                 docs[1].IndexValues["CustomerNumber"] = "4711";
-                docs[1].PageAt(0).Image.SetRawBytes(new byte[] { 9, 8 });
                 docs[1].PageAt(0).Image.Data = Image(30, Color.Lime);
             }
             m_stock.Save();
@@ -149,14 +147,12 @@ namespace Nordaza.Scan.Tests
             Assert.Equal(-1, loaded.Stock.DocumentAt(0).PageAt(0).ScanPageId);
             Assert.Equal(new[] { "marker:quality" }, loadedPage.Groups);
             Assert.Equal(new byte[] { 1, 2, 3 }, ((IAttrBinary)loadedPage["ATTRIBUTES"]).Data);
-            Assert.Equal("text", loadedPage["Note"]);
             Assert.Equal("4711", loaded.Stock.DocumentAt(1).IndexValues["CustomerNumber"]);
             XImage image = loaded.Stock.DocumentAt(1).PageAt(0).Image.Data;
             Assert.Equal(300, image.HorizontalResolution);
             Assert.Equal(200, image.VerticalResolution);
             using (Bitmap bitmap = image.ToBitmap())
                 Assert.Equal(Color.Lime.ToArgb(), bitmap.GetPixel(1, 1).ToArgb());
-            Assert.Equal(new byte[] { 9, 8 }, loaded.Stock.DocumentAt(1).PageAt(0).Image.RawBytes);
             Assert.False(loaded.CanUndo);
         }
 

@@ -11,7 +11,7 @@ namespace Nordaza.Scan.DocumentModel
 {
     /// <summary>
     /// The cache folder: batch.xml (documents, index values, pages, groups, attributes, scan page
-    /// ids) and one PNG per page image (plus the raw bytes when the page keeps them).
+    /// ids) and one PNG per page image.
     /// </summary>
     public partial class PersistentStock
     {
@@ -94,12 +94,6 @@ namespace Nordaza.Scan.DocumentModel
                                 writer.WriteAttributeString("Image", name + ".png");
                                 writer.WriteAttributeString("HorizontalResolution", image.HorizontalResolution.ToString(CultureInfo.InvariantCulture));
                                 writer.WriteAttributeString("VerticalResolution", image.VerticalResolution.ToString(CultureInfo.InvariantCulture));
-                                if (page.Image.RawBytes != null)
-                                {
-                                    File.WriteAllBytes(Path.Combine(folder, name + ".raw"), page.Image.RawBytes);
-                                    written.Add(name + ".raw");
-                                    writer.WriteAttributeString("Raw", name + ".raw");
-                                }
                             }
                             foreach (string group in page.Groups)
                             {
@@ -140,29 +134,20 @@ namespace Nordaza.Scan.DocumentModel
         }
 
         /// <summary>
-        /// Binary attributes as base64, others (string, numbers, bool) as text with their type.
+        /// A binary attribute (the only kind the program stores) as base64.
         /// </summary>
         private static void WriteAttribute(XmlWriter writer, string name, object value)
         {
             IAttrBinary binary = value as IAttrBinary;
-            if (binary == null && !(value is IConvertible))
+            if (binary == null)
             {
                 return;
             }
             writer.WriteStartElement("Attribute");
             writer.WriteAttributeString("Name", name);
-            if (binary != null)
+            if (binary.Data != null)
             {
-                writer.WriteAttributeString("Type", "binary");
-                if (binary.Data != null)
-                {
-                    writer.WriteString(Convert.ToBase64String(binary.Data));
-                }
-            }
-            else
-            {
-                writer.WriteAttributeString("Type", value.GetType().FullName);
-                writer.WriteString(Convert.ToString(value, CultureInfo.InvariantCulture));
+                writer.WriteString(Convert.ToBase64String(binary.Data));
             }
             writer.WriteEndElement();
         }
@@ -193,10 +178,6 @@ namespace Nordaza.Scan.DocumentModel
                     if (pageElement.HasAttribute("Image"))
                     {
                         page.Image = new AttrImage();
-                        if (pageElement.HasAttribute("Raw"))
-                        {
-                            page.Image.SetRawBytes(File.ReadAllBytes(Path.Combine(m_cacheFolder, pageElement.GetAttribute("Raw"))));
-                        }
                         page.Image.Data = LoadImage(pageElement);
                         m_imageFiles[page.Image.Data] = Path.GetFileNameWithoutExtension(pageElement.GetAttribute("Image"));
                     }
@@ -206,19 +187,10 @@ namespace Nordaza.Scan.DocumentModel
                     }
                     foreach (XmlElement attributeElement in pageElement.SelectNodes("Attribute"))
                     {
-                        string type = attributeElement.GetAttribute("Type");
                         string text = attributeElement.InnerText;
-                        if (type == "binary")
-                        {
-                            AttrBinary binary = new AttrBinary();
-                            binary.Data = text.Length > 0 ? Convert.FromBase64String(text) : null;
-                            page[attributeElement.GetAttribute("Name")] = binary;
-                        }
-                        else
-                        {
-                            page[attributeElement.GetAttribute("Name")] =
-                                Convert.ChangeType(text, Type.GetType(type), CultureInfo.InvariantCulture);
-                        }
+                        AttrBinary binary = new AttrBinary();
+                        binary.Data = text.Length > 0 ? Convert.FromBase64String(text) : null;
+                        page[attributeElement.GetAttribute("Name")] = binary;
                     }
                 }
             }
