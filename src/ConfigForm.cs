@@ -103,7 +103,7 @@ namespace Nordaza.Scan.App
 			const int iMaxSubtasks = 4;
 
 			// split up by commands - max 4 sub task types
-			string[] arSubTasks = subProfiles.Split (delimiters, iMaxSubtasks);
+			string[] arSubTasks = subProfiles.ToLowerInvariant().Split (delimiters, iMaxSubtasks);
 			// Slot i of the split maps to m_subprofileNames[i], so the order of the Contents
 			// string must match Input, Processing, Storage, Archiving; a shorter string fills only
 			// the first slots.
@@ -111,8 +111,8 @@ namespace Nordaza.Scan.App
 			{
 				// Many profiles can share a sub-profile, so duplicates are skipped to keep each
 				// buffer a set of names. Registry names ignore case, so they are kept in lower case.
-				if (!m_subprofiles[i].Contains(arSubTasks[i].ToLowerInvariant())) 
-					m_subprofiles[i].Add(arSubTasks[i].ToLowerInvariant());
+				if (!m_subprofiles[i].Contains(arSubTasks[i])) 
+					m_subprofiles[i].Add(arSubTasks[i]);
 			}
 		}
 
