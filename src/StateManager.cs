@@ -1997,6 +1997,10 @@ namespace Nordaza.Scan.App
             foreach (ToolStripPlusXLocation loc in sortedRowStrips)
 
             {
+                // Mono leaves a strip's window at its old place when a row changes the strip's width
+                // and place at once (the grips of Lock GUI change the widths), so both are set here.
+                if (s_joinAppends)
+                    loc.strip.Bounds = new Rectangle(Point.Empty, loc.strip.GetPreferredSize(Size.Empty));
                 if (s_joinAppends && loc.row != row)
                     loc.strip.Width = 10000;
                 row = loc.row;

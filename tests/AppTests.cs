@@ -313,9 +313,13 @@ namespace Nordaza.Scan.Tests
 		[Fact]
 		public void ToolbarsAndLayoutAreSavedAtExitAndBackAtTheNextStart()
 		{
-			m_app.Start();
+			StateBrowseDocuments browse = m_app.Start();
 			m_app.Click("m_menuViewPageToolbar");
 			m_app.Click("m_menuViewLockGUI");
+			// Shown again while the GUI is locked, the Page toolbar is back before the Document one.
+			m_app.Click("m_menuViewPageToolbar");
+			AssertShippedToolbarRows(browse);
+			m_app.Click("m_menuViewPageToolbar");
 			m_app.MenuItem("m_menuView", "Document tree").PerformClick();
 			ToolStrip navigation = Field<ToolStrip>(m_app.Browse, "toolStripNavigation");
 			ContextMenuStrip customize = Field<ContextMenuStrip>(m_app.Browse, "contextMenuStripCustomize");
@@ -334,7 +338,7 @@ namespace Nordaza.Scan.Tests
 			Assert.False(Field<ToolStripItem>(m_app.Browse, "NavigationPrevPageWrap").Available);
 
 			m_app.Click("m_menuFileExit");
-			StateBrowseDocuments browse = m_app.Start();
+			browse = m_app.Start();
 
 			Assert.False(Field<ToolStrip>(browse, "toolStripPage").Visible);
 			Assert.False(Field<ToolStripMenuItem>(browse, "m_menuViewPageToolbar").Checked);
@@ -345,6 +349,11 @@ namespace Nordaza.Scan.Tests
 
 			// Shown again, the Page toolbar is back in its place: the shipped rows and order, no overlap.
 			m_app.Click("m_menuViewPageToolbar");
+			AssertShippedToolbarRows(browse);
+		}
+
+		private static void AssertShippedToolbarRows(StateBrowseDocuments browse)
+		{
 			Pump();
 			ToolStrip[] strips = Field<ToolStripContainer>(browse, "toolStripContainer1").TopToolStripPanel.Controls.OfType<ToolStrip>()
 				.OrderBy(s => s.Top).ThenBy(s => s.Left).ToArray();
