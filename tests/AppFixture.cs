@@ -253,13 +253,17 @@ namespace Nordaza.Scan.Tests
 		}
 
 		/// <summary>
-		/// Types the path into the file dialog (Mono's) and presses its Open or Save button.
+		/// Types the path into the file dialog (Mono's) and presses its Open or Save button; opens
+		/// the path's folder first, as Mono starts in the folder last used, which may be gone.
 		/// </summary>
 		public static Action<Form> ChooseFile(string path)
 		{
 			return form =>
 			{
 				object dialog = Field<object>(form, "owner");
+				string folder = Path.GetDirectoryName(path.Split('"').First(p => p.Trim().Length > 0));
+				object view = Field<object>(dialog, "mwfFileView");
+				view.GetType().GetMethod("ChangeDirectory", new[] { typeof(object), typeof(string) }).Invoke(view, new object[] { null, folder });
 				Field<ComboBox>(dialog, "fileNameComboBox").Text = path;
 				Field<Button>(dialog, "openSaveButton").PerformClick();
 			};
