@@ -351,9 +351,9 @@ namespace Nordaza.Scan.Tests
 		}
 
 		/// <summary>
-		/// Selects the pages of the document (as a click in the tree does), focus on the first.
+		/// A selection of the pages of the document, focus on the first.
 		/// </summary>
-		public void Select(IDocument doc, params int[] pages)
+		public static DocumentSelection Selection(IDocument doc, params int[] pages)
 		{
 			DocumentSelection selection = new DocumentSelection(Stock);
 			selection.AddDocument(doc);
@@ -362,7 +362,15 @@ namespace Nordaza.Scan.Tests
 				selection.GetPageSelection(doc).AddPage(doc.PageAt(i));
 			}
 			selection.SetFocus(doc, doc.PageAt(pages[0]));
-			Browse.Selection.CopyFrom(selection);
+			return selection;
+		}
+
+		/// <summary>
+		/// Selects the pages of the document (as a click in the tree does), focus on the first.
+		/// </summary>
+		public void Select(IDocument doc, params int[] pages)
+		{
+			Browse.Selection.CopyFrom(Selection(doc, pages));
 			Pump();
 		}
 

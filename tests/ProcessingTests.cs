@@ -80,18 +80,6 @@ namespace Nordaza.Scan.Tests
 			}
 		}
 
-		private DocumentSelection Select(IDocument doc, params int[] pages)
-		{
-			DocumentSelection selection = new DocumentSelection(m_stock);
-			selection.AddDocument(doc);
-			foreach (int i in pages)
-			{
-				selection.GetPageSelection(doc).AddPage(doc.PageAt(i));
-			}
-			selection.SetFocus(doc, doc.PageAt(pages[0]));
-			return selection;
-		}
-
 		private IProfileInfo Profile
 		{
 			get { return m_core.GetProfileInfo(new GeneralSettings(m_app.Config).CurrentProfile); }
@@ -175,7 +163,7 @@ namespace Nordaza.Scan.Tests
 		public void ReleaseWritesEachDocumentBelowRootAndRemovesItAndStopsWhenCanceled()
 		{
 			IDocument first = AddDocument(10, 11), second = AddDocument(12);
-			DocumentSelection selection = Select(first, 0);
+			DocumentSelection selection = Selection(first, 0);
 			selection.AddDocument(second);
 			Dictionary<IDocument, Dictionary<string, string>> values = new Dictionary<IDocument, Dictionary<string, string>>();
 			values[first] = new Dictionary<string, string> { { "CustomerNumber", "4711" } };
@@ -194,7 +182,7 @@ namespace Nordaza.Scan.Tests
 
 			first = AddDocument(10);
 			second = AddDocument(12);
-			selection = Select(first, 0);
+			selection = Selection(first, 0);
 			selection.AddDocument(second);
 			callback = new Callback { CancelAfter = 1 };
 			Profile.ExecuteRelease(selection, new IndexingValues(null, selection), IntPtr.Zero, callback);
@@ -227,16 +215,16 @@ namespace Nordaza.Scan.Tests
 			IDocument doc = Doc(0);
 			Assert.Equal(new[] { 30, 31 }, Widths(doc));
 
-			Run(Operation(EManualOperationType.PageRotation, "AGG_P2 - RotateRight"), Select(doc, 0, 1));
+			Run(Operation(EManualOperationType.PageRotation, "AGG_P2 - RotateRight"), Selection(doc, 0, 1));
 			IManualOperation marker = Operation(EManualOperationType.PageMarker);
 			// Confirm the marker dialog with its first choice (the default marker).
 			System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 200 };
 			timer.Tick += (s, e) => Application.OpenForms.OfType<MarkerSelectionForm>().ToList().ForEach(f => f.DialogResult = DialogResult.OK);
 			timer.Start();
-			Assert.True(marker.Configure(IntPtr.Zero, Select(doc, 0)));
+			Assert.True(marker.Configure(IntPtr.Zero, Selection(doc, 0)));
 			timer.Dispose();
-			Run(marker, Select(doc, 0, 1));
-			Run(Operation(EManualOperationType.DocumentSeperator), Select(doc, 1));
+			Run(marker, Selection(doc, 0, 1));
+			Run(Operation(EManualOperationType.DocumentSeperator), Selection(doc, 1));
 			Assert.Equal(2, m_stock.Stock.DocumentCount);
 
 			m_stock.Undo();
@@ -257,7 +245,7 @@ namespace Nordaza.Scan.Tests
 			IDocument doc = AddDocument(10, 11, 12);
 			ExportPagesOperation op = (ExportPagesOperation)Operation(EManualOperationType.Output, "AGG_O1 - Export");
 			op.Folder = m_app.Temp;
-			Run(op, Select(doc, 0, 2));
+			Run(op, Selection(doc, 0, 2));
 			Assert.Equal(new[] { "Document1_Page1.png", "Document1_Page3.png" }, Directory.GetFiles(m_app.Temp, "*.png").Select(Path.GetFileName).OrderBy(n => n).ToArray());
 		}
 	}
