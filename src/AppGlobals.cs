@@ -135,8 +135,8 @@ namespace Nordaza.Scan.App
             try
             {
                 // Asks for at most 9 characters into a 10-byte buffer, so one byte is always left
-                // unused. The return value is not checked, and a failed call leaves the buffer as
-                // AllocCoTaskMem returned it.
+                // unused. A failed call returns 0 and leaves the buffer as AllocCoTaskMem returned
+                // it, so the name then stays unlocalized.
                 int nRet = GetLocaleInfoA(Thread.CurrentThread.CurrentUICulture.LCID, LOCALE_SABBREVLANGNAME, ptr, 9 );
                 // Reads a fixed 10 bytes, which can carry bytes past the terminating null into the
                 // string. Only the first three characters are used below.
@@ -144,7 +144,7 @@ namespace Nordaza.Scan.App
 
                 // A result shorter than three characters makes Substring throw. The catch below
                 // then keeps the unlocalized name.
-                if (localized) sFile = helpFile + "_" + sLanguage.Substring(0, 3);
+                if (localized && nRet > 0) sFile = helpFile + "_" + sLanguage.Substring(0, 3);
             }
             catch
             {

@@ -117,11 +117,13 @@ namespace Nordaza.Scan.App
 			string strFilePath = String.Empty;
 			if( m_bShowGUI )
             {
-				ExportConfigForm exportForm = new ExportConfigForm(fileExportConfig);
-				if(exportForm.ShowDialog() == DialogResult.Cancel) 
-					return false;
-				fileExportConfig	= exportForm.FilterConfig();
-				strFilePath			= GetExportFile();
+				using (ExportConfigForm exportForm = new ExportConfigForm(fileExportConfig))
+				{
+					if(exportForm.ShowDialog() == DialogResult.Cancel) 
+						return false;
+					fileExportConfig	= exportForm.FilterConfig();
+					strFilePath			= GetExportFile();
+				}
 			}
 			else
             {
@@ -194,13 +196,14 @@ namespace Nordaza.Scan.App
 
 				if( m_bShowGUI )
 				{
-					ImportConfigForm importForm = new ImportConfigForm(fileImportConfig);
+					using (ImportConfigForm importForm = new ImportConfigForm(fileImportConfig))
+					{
+						if(importForm.ShowDialog() == DialogResult.Cancel) 
+							return false;
 
-					if(importForm.ShowDialog() == DialogResult.Cancel) 
-						return false;
-
-					fileImportConfig	= importForm.FilterConfig();
-					bReplace			= importForm.IsReplaceMode();
+						fileImportConfig	= importForm.FilterConfig();
+						bReplace			= importForm.IsReplaceMode();
+					}
 				}
 				else
 					bReplace = m_bReplace;
@@ -223,10 +226,8 @@ namespace Nordaza.Scan.App
 						string[] viewLayoutsNames = m_usersCopiedLM.GetSubNode("ViewLayouts").GetSubNodeNames();
 						for( int i=0;i<viewLayoutsNames.Length;i++)
 						{
-							// Only the first view layout name in the imported file is compared. If
-							// the file has no layouts, the index throws and the catch below rolls
-							// back.
-							if( viewLayoutsNames[i] == fileImportConfig.GetSubNode("ViewLayouts").GetSubNodeNames()[0] )
+							// Each layout that the imported file holds under the same name goes.
+							if( Array.IndexOf(fileImportConfig.GetSubNode("ViewLayouts").GetSubNodeNames(), viewLayoutsNames[i]) >= 0 )
 								m_usersCopiedLM.GetSubNode("ViewLayouts").DeleteSubNode(viewLayoutsNames[i]);
 						}
 						// vorhandene Profilansicht importieren
@@ -250,6 +251,7 @@ namespace Nordaza.Scan.App
 							MessageBoxButtons.OK, 
 							MessageBoxIcon.Error);
 					m_strMessage = x.Message;
+					return false;
 				}
 			}
 			else
@@ -514,31 +516,35 @@ namespace Nordaza.Scan.App
 
 		protected virtual string GetImportFile()
 		{
-			OpenFileDialog dlg			= new OpenFileDialog();
-			dlg.CheckFileExists			= true;
-			dlg.AddExtension			= true;
-			dlg.Filter					= StringTable.ImportFilter;
-			dlg.DefaultExt				= "xml";
-			dlg.ValidateNames			= true;
-			dlg.RestoreDirectory		= true;
-			if(dlg.ShowDialog() != DialogResult.OK)
-				return null;
+			using (OpenFileDialog dlg	= new OpenFileDialog())
+			{
+				dlg.CheckFileExists			= true;
+				dlg.AddExtension			= true;
+				dlg.Filter					= StringTable.ImportFilter;
+				dlg.DefaultExt				= "xml";
+				dlg.ValidateNames			= true;
+				dlg.RestoreDirectory		= true;
+				if(dlg.ShowDialog() != DialogResult.OK)
+					return null;
 
-			return dlg.FileName;
+				return dlg.FileName;
+			}
 		}
 
 		protected virtual string GetExportFile()
 		{
-			SaveFileDialog dlg	= new SaveFileDialog();
-			dlg.CheckPathExists	= true;
-			dlg.ValidateNames	= true;
-			dlg.RestoreDirectory= true;
-			dlg.AddExtension	= true;
-			dlg.DefaultExt		= "xml";
-			dlg.Filter			= StringTable.ImportFilter;
-			if(dlg.ShowDialog() != DialogResult.OK)
-				return null;
-			return dlg.FileName;
+			using (SaveFileDialog dlg	= new SaveFileDialog())
+			{
+				dlg.CheckPathExists	= true;
+				dlg.ValidateNames	= true;
+				dlg.RestoreDirectory= true;
+				dlg.AddExtension	= true;
+				dlg.DefaultExt		= "xml";
+				dlg.Filter			= StringTable.ImportFilter;
+				if(dlg.ShowDialog() != DialogResult.OK)
+					return null;
+				return dlg.FileName;
+			}
 		}
 		#endregion
 	}

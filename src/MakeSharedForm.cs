@@ -150,10 +150,12 @@ namespace Nordaza.Scan.App
 
             try
             {
-                Process administrationProcess = Process.Start( startInfo );
-                // Blocks the UI thread until the tool exits. The exit code is only traced.
-                administrationProcess.WaitForExit();
-                Trace.WriteLine( "ScanAdministration exit code: " + administrationProcess.ExitCode.ToString(), LOGSEV_INFO );
+                using ( Process administrationProcess = Process.Start( startInfo ) )
+                {
+                    // Blocks the UI thread until the tool exits. The exit code is only traced.
+                    administrationProcess.WaitForExit();
+                    Trace.WriteLine( "ScanAdministration exit code: " + administrationProcess.ExitCode.ToString(), LOGSEV_INFO );
+                }
             }
             catch ( Exception ex )
             {
@@ -190,9 +192,11 @@ namespace Nordaza.Scan.App
 
             try
             {
-                Process administrationProcess = Process.Start( startInfo );
-                administrationProcess.WaitForExit();
-                Trace.WriteLine( "ScanAdministration exit code: " + administrationProcess.ExitCode.ToString(), LOGSEV_INFO );
+                using ( Process administrationProcess = Process.Start( startInfo ) )
+                {
+                    administrationProcess.WaitForExit();
+                    Trace.WriteLine( "ScanAdministration exit code: " + administrationProcess.ExitCode.ToString(), LOGSEV_INFO );
+                }
             }
             catch ( Exception ex )
             {

@@ -151,6 +151,14 @@ namespace Nordaza.Scan.Tests
 			// References0 and Lib are there, so the previous References0 comes back as References2
 			Assert.Equal("lib1", scripts.GetString("Lib"));
 			Assert.Equal("lib0", scripts.GetString("References2"));
+
+			// a file without layouts merges and leaves the user's layouts
+			FileConfigNode noLayouts = new FileConfigNode();
+			noLayouts.GetSubNode("configuration").GetSubNode("profiles").GetSubNode("new").SetString("Contents", "x|x|x|x");
+			noLayouts.Save(path);
+			Assert.True(importer.ImportConfiguration());
+			Assert.Contains("new", user.GetSubNode("configuration").GetSubNode("profiles").GetSubNodeNames());
+			Assert.Equal("New=1;", Dump(user.GetSubNode("viewlayouts").GetSubNode("a")));
 		}
 
 		[Fact]
@@ -172,15 +180,16 @@ namespace Nordaza.Scan.Tests
 			Assert.False(importer.ImportConfiguration());
 			Assert.NotEqual(string.Empty, importer.Message);
 
-			// a merge of a file without layouts fails half-way and is rolled back
-			FileConfigNode noLayouts = new FileConfigNode();
-			noLayouts.GetSubNode("configuration").GetSubNode("profiles").GetSubNode("new").SetString("Contents", "x|x|x|x");
-			string path = Path.Combine(m_folder, "nolayouts.xml");
-			noLayouts.Save(path);
+			// a merge that fails half-way (a global script that is no text) is rolled back and fails
+			FileConfigNode numberScript = new FileConfigNode();
+			numberScript.GetSubNode("configuration").GetSubNode("profiles").GetSubNode("new").SetString("Contents", "x|x|x|x");
+			numberScript.GetSubNode("globalscripts").SetLong("Script", 1);
+			string path = Path.Combine(m_folder, "numberscript.xml");
+			numberScript.Save(path);
 			importer.InputPath = path;
 			importer.Replace = false;
 			importer.Message = string.Empty;
-			importer.ImportConfiguration();
+			Assert.False(importer.ImportConfiguration());
 			Assert.NotEqual(string.Empty, importer.Message);
 
 			Assert.Equal(before, Dump(user));
