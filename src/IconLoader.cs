@@ -53,9 +53,9 @@ namespace Nordaza.Scan.App
     {
       ICONINFO info = new ICONINFO();
       IconLoader.GetIconInfo(ico.Handle, out info);
-      var bitmap = Bitmap.FromHbitmap(info.hbmColor);
+      using var bitmap = Bitmap.FromHbitmap(info.hbmColor);
       // GetIconInfo hands back new color and mask bitmaps; both are deleted here once FromHbitmap
-      // has copied the color one.
+      // has copied the color one, and the copy is disposed on every return.
       IconLoader.DeleteObject(info.hbmColor);
       IconLoader.DeleteObject(info.hbmMask);
       // Below 32 bits per pixel there is no alpha byte to scan, so the icon's own conversion is
@@ -84,15 +84,19 @@ namespace Nordaza.Scan.App
         if (_isAlpha)
           break;
       }
-      bitmap.UnlockBits(_data);
       if (_isAlpha)
       {
-        // Scan0 is still read after UnlockBits; copying through new Bitmap detaches the result
-        // from the wrapped buffer before it is disposed.
+        // Scan0 is read before UnlockBits; copying through new Bitmap detaches the result from
+        // the wrapped buffer before it is disposed and the bits are unlocked.
+        Bitmap _result;
         using(Bitmap _bmp = new Bitmap(_data.Width, _data.Height, _data.Stride, PixelFormat.Format32bppArgb, _data.Scan0))
-          return new Bitmap(_bmp);
+          _result = new Bitmap(_bmp);
+        bitmap.UnlockBits(_data);
+        return _result;
       }
-      return new Bitmap(ico.ToBitmap());
+      bitmap.UnlockBits(_data);
+      using(Bitmap _icoBitmap = ico.ToBitmap())
+        return new Bitmap(_icoBitmap);
     }
 
     /// <summary>Does return an image from the buffered images.</summary>

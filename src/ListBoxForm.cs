@@ -125,6 +125,7 @@ namespace Nordaza.Scan.App
 
             gwingdingsFontName = "Wingdings";
 
+            fontCheckMark.Dispose();
             fontCheckMark = new System.Drawing.Font(gwingdingsFontName , listBox1.Font.Size);
 
             if(gwingdingsFontName == fontCheckMark.Name)

@@ -361,8 +361,8 @@ namespace Nordaza.Scan.App
 
             Image = imageSmall;
 
-            // The button is sized to the small image, and unlike the other constructors this one
-            // leaves ImageScaling at its default.
+            // The button is sized to the small image; as in the other constructors the large image
+            // is drawn at its own size.
             if (imageSmall != null)
 
                 Size = imageSmall.Size;
@@ -374,6 +374,10 @@ namespace Nordaza.Scan.App
             m_ImageSmall = imageSmall;
 
             m_ImageLarge = imageLarge;
+
+            m_ActualInStrip = true;
+
+            ImageScaling = ToolStripItemImageScaling.None;
 
         }
 
