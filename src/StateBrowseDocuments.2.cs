@@ -417,7 +417,8 @@ namespace Nordaza.Scan.App
 					// document is selected.
 					SetToolStripItemEnable(item, itemEnabled & selectedDocsCountGreaterThanZero);
 
-					UpdateToolBarButtonsDropDownItems(totalPagesGreaterThanZero, item.Enabled, command);
+					if (command != null)
+						UpdateToolBarButtonsDropDownItems(totalPagesGreaterThanZero, item.Enabled, command);
 				}
 			}
 
@@ -920,7 +921,7 @@ namespace Nordaza.Scan.App
 					}
 				}
 
-				if (callResetGlobalFields && ResetGlobalFieldsWhenEmpty)
+				if (callResetGlobalFields && ResetGlobalFieldsWhenEmpty && m_indexing != null)
 				{
 					m_indexing.ExecuteGlobalFieldsReset();
 				}

@@ -196,8 +196,10 @@ namespace Nordaza.Scan.App
                         int drop_target_index = 0;
                         using (new StockReadLock(m_selection.PersistentStock))
                             {
-                            // Imported pages go directly after the focused page.
-                            drop_target_index = m_selection.FocusedDocument.PageIndexOf(m_selection.FocusedPage) + 1;
+                            // Imported pages go directly after the focused page; without a
+                            // focused document the input makes a new one.
+                            if (m_dropDoc != null)
+                                drop_target_index = m_dropDoc.PageIndexOf(m_selection.FocusedPage) + 1;
                             }
 
                         // These fields drive the Canceled and Finished callbacks and setSelection,

@@ -146,8 +146,8 @@ namespace Nordaza.Scan.App
 
         /// <summary>
         /// Imports the chosen files as new documents through the drag-and-drop input path, as if
-        /// the files had been dropped on the window. Errors are only traced, and the cursor saved
-        /// here is always restored in finally.
+        /// the files had been dropped on the window. Errors are traced and give the menus back, and
+        /// the cursor saved here is always restored in finally.
         /// </summary>
         private void m_menuFileImport_Click(object sender, System.EventArgs e)
         {
@@ -155,55 +155,59 @@ namespace Nordaza.Scan.App
 
             try
             {
-                OpenFileDialog openFileDialog1 = new OpenFileDialog();
-                openFileDialog1.Filter = @"All files (*.*)|*.*|All supported files (*.bmp;*.jpg;*.pdf;*.tif)|*.bmp;*.jpg;*.pdf;*.tif|"
-                                       + @"TIFF files (*.tif)|*.tif|JPEG files (*.jpg)|*.jpg|Bitmaps (*.bmp)|*.bmp|PDF files (*.pdf)|*.pdf";
-
-                // FilterIndex is 1-based, so 2 preselects "All supported files" rather than "All
-                // files".
-                openFileDialog1.FilterIndex = 2;
-                openFileDialog1.Multiselect = true;
-
-                // Show the dialog and get result.
-                if (openFileDialog1.ShowDialog(this) == DialogResult.OK)
+                using (OpenFileDialog openFileDialog1 = new OpenFileDialog())
                 {
-                    // info to user
-                    SetMenuStateForScanning(true);
+                    openFileDialog1.Filter = @"All files (*.*)|*.*|All supported files (*.bmp;*.jpg;*.pdf;*.tif)|*.bmp;*.jpg;*.pdf;*.tif|"
+                                           + @"TIFF files (*.tif)|*.tif|JPEG files (*.jpg)|*.jpg|Bitmaps (*.bmp)|*.bmp|PDF files (*.pdf)|*.pdf";
 
-                    // set hourglass
-                    Cursor.Current = Cursors.WaitCursor;
+                    // FilterIndex is 1-based, so 2 preselects "All supported files" rather than "All
+                    // files".
+                    openFileDialog1.FilterIndex = 2;
+                    openFileDialog1.Multiselect = true;
 
-                    // get operation
-                    IProfileInfo currentProfile = m_globals.ProcessingCore.GetProfileInfo(
-                        "9003156D-C6B5-45F0-BF93-99F4D89C32DD_NORDAZA_DnD");
+                    // Show the dialog and get result.
+                    if (openFileDialog1.ShowDialog(this) == DialogResult.OK)
+                    {
+                        // info to user
+                        SetMenuStateForScanning(true);
 
-                    // Reset the drop state so that this import starts a new document from page 0
-                    // and is counted from zero files, with no leftovers from an earlier drop.
-                    m_dropDoc = null;
-                    m_dragndrop = true;
-                    m_dndFilecount = 0;
-                    m_dropPageIndex = 0;
+                        // set hourglass
+                        Cursor.Current = Cursors.WaitCursor;
 
-                    // Create drag and drop data format with file names
-                    // This file names are used in NORDAZA filter driver
-                    // Files will be taken from clipboard and imported to NORDAZA Archive
-                    Clipboard.SetData(System.Windows.Forms.DataFormats.FileDrop, openFileDialog1.FileNames);
-                    RecordOldDocs();
+                        // get operation
+                        IProfileInfo currentProfile = m_globals.ProcessingCore.GetProfileInfo(
+                            "9003156D-C6B5-45F0-BF93-99F4D89C32DD_NORDAZA_DnD");
+
+                        // Reset the drop state so that this import starts a new document from page 0
+                        // and is counted from zero files, with no leftovers from an earlier drop.
+                        m_dropDoc = null;
+                        m_dragndrop = true;
+                        m_dndFilecount = 0;
+                        m_dropPageIndex = 0;
+
+                        // Create drag and drop data format with file names
+                        // This file names are used in NORDAZA filter driver
+                        // Files will be taken from clipboard and imported to NORDAZA Archive
+                        Clipboard.SetData(System.Windows.Forms.DataFormats.FileDrop, openFileDialog1.FileNames);
+                        RecordOldDocs();
                     
-                    // m_dropDoc is null here, so a new document is created in the persistent
-                    // stock. The window handle and this callback object receive the
-                    // DocumentFinished notification.
-                    currentProfile.ExecuteDragnDropInput(m_globals.PersistentStock,
-                        m_dropDoc,                                  // If null will create new document in persisten stock
-                        this.Handle,                                // needed for callbacks
-                        (IManualOperationCallback)this,             // this is called for callback on DocumentFinished event
-                        ThreadPrio.NotSet,
-                        0);                                         // Is not seleted document, so -1 is not needed
+                        // m_dropDoc is null here, so a new document is created in the persistent
+                        // stock. The window handle and this callback object receive the
+                        // DocumentFinished notification.
+                        currentProfile.ExecuteDragnDropInput(m_globals.PersistentStock,
+                            m_dropDoc,                                  // If null will create new document in persisten stock
+                            this.Handle,                                // needed for callbacks
+                            (IManualOperationCallback)this,             // this is called for callback on DocumentFinished event
+                            ThreadPrio.NotSet,
+                            0);                                         // Is not seleted document, so -1 is not needed
+                    }
                 }
             }
             catch (Exception ex)
             {
                 Trace.WriteLine(ex, "3.LOGSEV");
+                // an import that did not start gives the menus back
+                SetMenuStateForScanning(false);
             }
             finally
             {
@@ -215,15 +219,16 @@ namespace Nordaza.Scan.App
         /// Sets m_RemoveOutputManualOperations when the string value "B:RemoveOutputOps" equals
         /// "true", ignoring case. The machine-wide key is read first, and the per-user key only
         /// while the flag is still false. Any other value, or an empty one, leaves the flag as it
-        /// was. A missing key ends in the catch, which only traces the error, so the flag keeps its
-        /// previous value.
+        /// was, and so does a missing key.
         /// </summary>
         private void SetOutputManualOperationsOption()
         {
             try
             {
-                string reg_value_ro_stamp = (string)Registry.LocalMachine.OpenSubKey(
-                    "Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan").GetValue("B:RemoveOutputOps");
+                string reg_value_ro_stamp;
+                using (RegistryKey key = Registry.LocalMachine.OpenSubKey(
+                    "Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan"))
+                    reg_value_ro_stamp = (string)key?.GetValue("B:RemoveOutputOps");
 
                 if (!string.IsNullOrEmpty(reg_value_ro_stamp) &&
                     reg_value_ro_stamp.Equals("true", StringComparison.InvariantCultureIgnoreCase))
@@ -236,8 +241,9 @@ namespace Nordaza.Scan.App
                 // already set it, the user key is not read at all.
                 if (!this.m_RemoveOutputManualOperations)
                 {
-                    reg_value_ro_stamp = (string)Registry.CurrentUser.OpenSubKey(
-                        "Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\CustomSettings").GetValue("B:RemoveOutputOps");
+                    using (RegistryKey key = Registry.CurrentUser.OpenSubKey(
+                        "Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\CustomSettings"))
+                        reg_value_ro_stamp = (string)key?.GetValue("B:RemoveOutputOps");
 
                     if (!string.IsNullOrEmpty(reg_value_ro_stamp) &&
                         reg_value_ro_stamp.Equals("true", StringComparison.InvariantCultureIgnoreCase))
