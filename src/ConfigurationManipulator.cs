@@ -224,10 +224,11 @@ namespace Nordaza.Scan.App
 					{
 						// Bereits vorhanden Koexistenz-View mit gleichem Namen löschen.
 						string[] viewLayoutsNames = m_usersCopiedLM.GetSubNode("ViewLayouts").GetSubNodeNames();
+						string[] importedLayoutsNames = fileImportConfig.GetSubNode("ViewLayouts").GetSubNodeNames();
 						for( int i=0;i<viewLayoutsNames.Length;i++)
 						{
 							// Each layout that the imported file holds under the same name goes.
-							if( Array.IndexOf(fileImportConfig.GetSubNode("ViewLayouts").GetSubNodeNames(), viewLayoutsNames[i]) >= 0 )
+							if( Array.IndexOf(importedLayoutsNames, viewLayoutsNames[i]) >= 0 )
 								m_usersCopiedLM.GetSubNode("ViewLayouts").DeleteSubNode(viewLayoutsNames[i]);
 						}
 						// vorhandene Profilansicht importieren
