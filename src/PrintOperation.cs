@@ -123,6 +123,7 @@ namespace Nordaza.Scan.App
 				// Color image access is switched on only for the drawing below and switched off
 				// again before the read lock is released.
 				m_globals.PersistentStock.UseColorImage = true;
+				using Bitmap bitmap = curPage.Image.Data.ToBitmap();
 				// Height the image would take when stretched to the target width, keeping its
 				// aspect ratio; e.g. a 1000x2000 image on a 4800-wide target gives 9600.
 				newHeight = ((double)curPage.Image.Data.Height * (double)rectDraw.Width) / (double)curPage.Image.Data.Width;  // <- correct height for prop.scaling
@@ -137,7 +138,7 @@ namespace Nordaza.Scan.App
 				switch (m_scaleType)
 				{
 					case ScalingType.Original:
-						g.DrawImage(curPage.Image.Data.ToBitmap(), rectOriginal);
+						g.DrawImage(bitmap, rectOriginal);
 						break;
 					case ScalingType.FitLarger:
 						double printerResWidth = 0;
@@ -174,12 +175,12 @@ namespace Nordaza.Scan.App
 							{
 								rectDraw.Width = (int)newWidth;
 							}
-							g.DrawImage(curPage.Image.Data.ToBitmap(), rectDraw);
+							g.DrawImage(bitmap, rectDraw);
 						}
 						else
 						{
 							// ...stay on original size
-							g.DrawImage(curPage.Image.Data.ToBitmap(), rectOriginal);
+							g.DrawImage(bitmap, rectOriginal);
 						}
 						break;
 					case ScalingType.FitAll:
@@ -192,7 +193,7 @@ namespace Nordaza.Scan.App
 						{
 							rectDraw.Width = (int)newWidth;
 						}
-						g.DrawImage(curPage.Image.Data.ToBitmap(), rectDraw);
+						g.DrawImage(bitmap, rectDraw);
 						break;
 				}
 				
@@ -217,7 +218,7 @@ namespace Nordaza.Scan.App
 			m_pages.Clear();
 
 			// FromPage or ToPage of zero, or a ToPage beyond the document's page count, is
-			// rejected here; the page list is still collected afterwards.
+			// rejected here and cancels the job before any page is collected.
 			if (m_prndlg.PrinterSettings.PrintRange == System.Drawing.Printing.PrintRange.SomePages)
 			{
 				// check for valid page range
@@ -231,6 +232,7 @@ namespace Nordaza.Scan.App
                         MessageBoxButtons.OK,
                         MessageBoxIcon.Warning);
 					e.Cancel = true;
+					return;
 				}
 			}
 
@@ -416,8 +418,8 @@ namespace Nordaza.Scan.App
 		/// </summary>
 		public bool Print()
 		{
-			// Exceptions are only traced; the method still returns true, so true means the dialog
-			// was confirmed, not that printing succeeded.
+			// Exceptions are traced and return false, so true means the dialog was confirmed and
+			// printing did not fail.
 			try
 			{
 				// AllowSomePages and the FromPage/ToPage limits must be set before ShowDialog so
@@ -457,6 +459,7 @@ namespace Nordaza.Scan.App
 			catch (Exception ex)
 			{
 				Trace.WriteLine(ex.Message);
+				return false;
 			}
 
 			return true;

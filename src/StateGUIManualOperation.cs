@@ -181,6 +181,8 @@ namespace Nordaza.Scan.App
 				{
 					components.Dispose();
 				}
+				// The operation's icon was built for this state.
+				m_pictureBoxOperation?.Image?.Dispose();
 			}
 			base.Dispose( disposing );
 		}

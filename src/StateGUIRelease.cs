@@ -124,10 +124,11 @@ namespace Nordaza.Scan.App
 				// execute release
 				profile.ExecuteRelease(selection, indexingValues, this.Handle, this);
 			} 
-			catch (Exception )
+			catch (Exception ex)
 			{
-				// A failed release pops the state immediately.
-				InternFinished();
+				// A failed release is reported and pops the state once it is on the stack.
+				MessageBox.Show(ex.Message, Caption.EnterpriseScan, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				Finished(selection);
 			}
 
 		}

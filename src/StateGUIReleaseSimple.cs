@@ -47,11 +47,13 @@ public class StateGUIReleaseSimple : StateGUI, IManualOperationCallback, INotify
             // onto the UI thread.
             profile.ExecuteRelease(selection, indexingValues, Handle, this);
         }
-        catch (Exception)
+        catch (Exception ex)
         {
-            // If starting the release throws, the same cleanup runs at once, so the archiving flag
-            // and undo are still reset.
-            InternFinished();
+            // If starting the release throws, the user is told why and the same cleanup runs once
+            // this state is on the stack, so the archiving flag and undo are still reset and the
+            // pop removes this state.
+            MessageBox.Show(ex.Message, Caption.EnterpriseScan, MessageBoxButtons.OK, MessageBoxIcon.Error);
+            Finished(selection);
         }
     }
 

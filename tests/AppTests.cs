@@ -501,7 +501,7 @@ namespace Nordaza.Scan.Tests
 
 		// No export while a scan runs or while an export runs
 		[Fact]
-		public void ExportIsRefusedWhileScanningAndWhileAnExportRuns()
+		public void ExportIsRefusedWhileScanningAndWhileAnExportRunsAndReportsAnArchiveItCannotReach()
 		{
 			IDocument a = AddDocument(10, 11);
 			AddDocument(20);
@@ -520,6 +520,15 @@ namespace Nordaza.Scan.Tests
 			PumpUntil(() => m_app.Manager.TopState == browse, "the export");
 
 			Assert.Single(Directory.GetDirectories(m_app.Archive));
+			Assert.Equal(new[] { 20 }, Widths(Doc(0)));
+
+			// An archive folder that cannot be made is reported, and the batch stays on the browse screen.
+			m_app.Subprofile("Archiving", "archive").SetString("Root", Path.Combine(Directory.GetFiles(m_app.Archive, "index.xml", SearchOption.AllDirectories).Single(), "x"));
+			m_app.Answer("MessageBoxForm", Close(DialogResult.OK));
+			m_app.Select(Doc(0), 0);
+			m_app.Click("m_menuFileExportSelected");
+			PumpUntil(() => m_app.Manager.TopState == browse, "the failed export");
+			Assert.Single(m_app.Answered);
 			Assert.Equal(new[] { 20 }, Widths(Doc(0)));
 		}
 

@@ -264,11 +264,12 @@ namespace Nordaza.Scan.ScanProcessing
 		/// <summary>
 		/// Stand-in for the archive server: writes each selected document (its pages as PNG files
 		/// and its index values as index.xml) to a new folder below the export sub-profile's Root
-		/// and removes it from the batch.
+		/// and removes it from the batch. An archive folder that cannot be made fails the start.
 		/// </summary>
 		public void ExecuteRelease(IDocumentSelection selection, IIndexingValues indexingValues, IntPtr hwnd, IManualOperationCallback callback)
 		{
 			SubProfileInfo export = new SubProfileInfo(m_exportID, SubProfiles("Archiving").GetSubNode(m_exportID));
+			Directory.CreateDirectory(export.Root);
 			IPersistentStock stock = selection.PersistentStock;
 			List<IDocument> documents = new List<IDocument>();
 			for (int i = 0; i < selection.Count; i++)
