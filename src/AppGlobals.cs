@@ -46,7 +46,7 @@ namespace Nordaza.Scan.App
 
             // Read once before any manipulator is built, so the update check and m_manipulator
             // both get the same flag.
-            bool bSkipMandatoryCheck = GeneralSettings.GetUpdateWarning(machineMachineConfig, machineConfig);
+            bool bAskBeforeUpdate = GeneralSettings.GetUpdateWarning(machineMachineConfig, machineConfig);
 
             // A missing key, a missing value, or non-numeric text all end in the catch, which
             // falls back to mode 1. A null string converts to 0 without throwing, and that skips
@@ -81,7 +81,7 @@ namespace Nordaza.Scan.App
                 new ConfigurationManipulator(
 					machineMachineConfig, 
 					machineConfig, 
-					bSkipMandatoryCheck,
+					bAskBeforeUpdate,
                     null,
                     m_nConfigMode
                     ).ExistNewerSharedConfiguration();
@@ -97,7 +97,7 @@ namespace Nordaza.Scan.App
 			m_manipulator = new ConfigurationManipulator(
 				machineMachineConfig, 
 				machineConfig, 
-				bSkipMandatoryCheck,
+				bAskBeforeUpdate,
                 m_rights,
 				m_nConfigMode );
 

@@ -131,7 +131,7 @@ namespace Nordaza.Scan.App
 			for (int i=0; i < GetCheckboxItemCount(); i++)
 			{
 				// get the subNode
-				string subNodeName = GetCheckboxItemName(i) as string;
+				string subNodeName = GetCheckboxItemName(i);
 				if (!GetCheckboxItemChecked(i))
 				{
 					// remove the node
@@ -367,7 +367,7 @@ namespace Nordaza.Scan.App
 			//************************************************************************
 			public override string ToString()
 			{
-				return (string)m_friendlyName;
+				return m_friendlyName;
 			}
 		}
 	}

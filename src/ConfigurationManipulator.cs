@@ -33,7 +33,7 @@ namespace Nordaza.Scan.App
 		private IConfigNode	m_usersCopiedLM;
 		private bool				m_askBeforeReplace;
 		private int					m_nConfigMode;
-		private Nordaza.Scan.Security.IUserRights m_user;
+		private Nordaza.Scan.Security.IUserRights m_userRights;
 		private long				m_currentTimeStamp;
 
 		/// <summary>
@@ -46,7 +46,7 @@ namespace Nordaza.Scan.App
 			m_usersCopiedLM			= usersCopiedLM;
 			m_askBeforeReplace		= askBeforeReplace;			
 			m_currentTimeStamp	= ReadTimeStamp(LMConfigNode);
-			m_user = user;
+			m_userRights = user;
 			m_nConfigMode = nConfigMode;
 		}
 
@@ -54,7 +54,7 @@ namespace Nordaza.Scan.App
 		{
 			try
 			{
-				if ( !m_user.IsUserAdministrator(true) )
+				if ( !m_userRights.IsUserAdministrator(true) )
 					return;
 
 				// The node is cleared before the copy so keys that are absent from the user's copy
@@ -81,7 +81,7 @@ namespace Nordaza.Scan.App
 		{
 			try
 			{
-				if ( !m_user.IsUserAdministrator(true) )
+				if ( !m_userRights.IsUserAdministrator(true) )
 					return;
 				ConfigNodeOperations.Clear(m_LMConfigNode);
 
@@ -114,7 +114,7 @@ namespace Nordaza.Scan.App
 			FileConfigNode fileExportConfig = new FileConfigNode(compVer);
 			ConfigNodeOperations.Copy(fileExportConfig, m_usersCopiedLM);
 
-			string strFilePath = String.Empty;
+			string strFilePath;
 			if( m_bShowGUI )
             {
 				using (ExportConfigForm exportForm = new ExportConfigForm(fileExportConfig))
@@ -162,8 +162,8 @@ namespace Nordaza.Scan.App
 
 		public bool ImportConfiguration()
 		{
-			string strFilePath = String.Empty;
-			bool bReplace = false;
+			string strFilePath;
+			bool bReplace;
 			if( m_bShowGUI )
 			{
 				strFilePath	= GetImportFile();
@@ -210,8 +210,8 @@ namespace Nordaza.Scan.App
 
 				// This snapshot of the user's settings is used to roll back on failure and
 				// supplies the previous global script for a merge.
-				MemoryConfigNode	currentGlobalScript = new MemoryConfigNode();
-				ConfigNodeOperations.Copy(currentGlobalScript, m_usersCopiedLM);
+				MemoryConfigNode	userConfigBackup = new MemoryConfigNode();
+				ConfigNodeOperations.Copy(userConfigBackup, m_usersCopiedLM);
 
 				try
 				{
@@ -234,7 +234,7 @@ namespace Nordaza.Scan.App
 						// vorhandene Profilansicht importieren
 						ConfigNodeOperations.Copy(m_usersCopiedLM, fileImportConfig);
 
-						UpdateGlobalScript(m_usersCopiedLM, currentGlobalScript);
+						UpdateGlobalScript(m_usersCopiedLM, userConfigBackup);
 					}						
 				}
 				catch(Exception x)
@@ -242,7 +242,7 @@ namespace Nordaza.Scan.App
 					// Rollback restores the user's copy exactly as it was before the import
 					// started.
 					ConfigNodeOperations.Clear(m_usersCopiedLM);
-					ConfigNodeOperations.Copy(m_usersCopiedLM, currentGlobalScript);
+					ConfigNodeOperations.Copy(m_usersCopiedLM, userConfigBackup);
 
 					Trace.WriteLine(x.Message, "2.LOGSEV");
 					Trace.WriteLine(x.StackTrace, "6.LOGSEV");
@@ -328,9 +328,8 @@ namespace Nordaza.Scan.App
 		{
 			// The shared settings fully replace the user's copy. Nothing from the user's copy is
 			// kept.
-			IConfigNode prom = m_LMConfigNode;
 			ConfigNodeOperations.Clear(m_usersCopiedLM);
-			ConfigNodeOperations.Copy(m_usersCopiedLM, prom);
+			ConfigNodeOperations.Copy(m_usersCopiedLM, m_LMConfigNode);
 		}
 
 		public void ExistNewerSharedConfiguration()

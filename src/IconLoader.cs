@@ -51,8 +51,7 @@ namespace Nordaza.Scan.App
     /// <returns>The new bitmap.</returns>
     public static Bitmap IconToAlphaBitmap (Icon ico)
     {
-      ICONINFO info = new ICONINFO();
-      IconLoader.GetIconInfo(ico.Handle, out info);
+      IconLoader.GetIconInfo(ico.Handle, out ICONINFO info);
       using var bitmap = Bitmap.FromHbitmap(info.hbmColor);
       // GetIconInfo hands back new color and mask bitmaps; both are deleted here once FromHbitmap
       // has copied the color one, and the copy is disposed on every return.

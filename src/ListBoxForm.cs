@@ -21,7 +21,7 @@ namespace Nordaza.Scan.App
 
         private System.ComponentModel.IContainer components;
 
-        const int trailingBlanks = 4;
+        const int leadingBlanks = 4;
         
         System.Drawing.Font fontCheckMark; // not null after SetCheckMarkStuff
 
@@ -110,11 +110,11 @@ namespace Nordaza.Scan.App
 
             // If a font name is not installed, GDI+ substitutes a default font. Comparing Name
             // afterwards is how a missing font is detected.
-            string gwingdingsFontName = "Segoe UI Symbol";
+            string symbolFontName = "Segoe UI Symbol";
 
-            fontCheckMark = new System.Drawing.Font(gwingdingsFontName , listBox1.Font.Size);
+            fontCheckMark = new System.Drawing.Font(symbolFontName , listBox1.Font.Size);
 
-            if(gwingdingsFontName == fontCheckMark.Name)
+            if(symbolFontName == fontCheckMark.Name)
             {
                 // If the symbol font exists, its check glyph is used and no vertical offset is
                 // needed.
@@ -123,12 +123,12 @@ namespace Nordaza.Scan.App
             }
 
 
-            gwingdingsFontName = "Wingdings";
+            symbolFontName = "Wingdings";
 
             fontCheckMark.Dispose();
-            fontCheckMark = new System.Drawing.Font(gwingdingsFontName , listBox1.Font.Size);
+            fontCheckMark = new System.Drawing.Font(symbolFontName , listBox1.Font.Size);
 
-            if(gwingdingsFontName == fontCheckMark.Name)
+            if(symbolFontName == fontCheckMark.Name)
             {
                 stringCheckMark = stringCheckMark.Replace('x', 'ü');
                 // This only applies with the Wingdings fallback. If neither font matched,
@@ -159,7 +159,7 @@ namespace Nordaza.Scan.App
             kvPairs = kvPairsInit;
             listBox1.Items.Clear();
 
-            string blanks = new string(' ', trailingBlanks);
+            string blanks = new string(' ', leadingBlanks);
             int maxPixelWidth = 0;
 
             // Each item is measured with four leading blanks added, so every column gets a little

@@ -73,18 +73,18 @@ namespace Nordaza.Scan.App
 			RectangleF pageBounds = (RectangleF)e.PageBounds;
 			// PageBounds is in hundredths of an inch; with PageUnit set to Pixel it is converted
 			// to device pixels, e.g. 850 at 600 dpi gives 5100.
-			pageBounds.X = (float)(pageBounds.Left * g.DpiX) / 100F;
-			pageBounds.Y = (float)(pageBounds.Top * g.DpiY) / 100F;
-			pageBounds.Width = (float)(pageBounds.Width * g.DpiX) / 100F;
-			pageBounds.Height = (float)(pageBounds.Height * g.DpiY) / 100F;
+			pageBounds.X = (pageBounds.Left * g.DpiX) / 100F;
+			pageBounds.Y = (pageBounds.Top * g.DpiY) / 100F;
+			pageBounds.Width = (pageBounds.Width * g.DpiX) / 100F;
+			pageBounds.Height = (pageBounds.Height * g.DpiY) / 100F;
 			// Mono gives no printable area (an empty clip): the whole sheet is printable then.
 			RectangleF clip = g.VisibleClipBounds.IsEmpty ? new RectangleF(PointF.Empty, pageBounds.Size) : g.VisibleClipBounds;
 
 			// Half the difference between the full sheet and the printable clip is the hard margin
 			// on each side, so drawing at minus this offset places the image at the physical sheet
 			// corner.
-			float x = (pageBounds.Width - (float)clip.Width) / 2f;
-			float y = (pageBounds.Height - (float)clip.Height) / 2f;
+			float x = (pageBounds.Width - clip.Width) / 2f;
+			float y = (pageBounds.Height - clip.Height) / 2f;
 
 			Rectangle rectPage = new Rectangle(
 				(int)(-x),
@@ -113,10 +113,10 @@ namespace Nordaza.Scan.App
 			}
 
 			IPage curPage = (IPage)m_pages[ m_iCurPage ];
-			double newHeight = 0;
-			double newWidth = 0;
-			double origWidth = 0;
-			double origHeight = 0;
+			double newHeight;
+			double newWidth;
+			double origWidth;
+			double origHeight;
 
 			using (new StockReadLock(m_globals.PersistentStock))
 			{
@@ -141,21 +141,21 @@ namespace Nordaza.Scan.App
 						g.DrawImage(bitmap, rectOriginal);
 						break;
 					case ScalingType.FitLarger:
-						double printerResWidth = 0;
-						double printerResHeight = 0;
+						double areaWidthInches;
+						double areaHeightInches;
 						if (!m_bUseMargins)
 						{
 							// Page size in inches: PageBounds is in hundredths of an inch, so 850
 							// gives 8.5.
-							printerResWidth = ((double)e.PageBounds.Width / 100);
-							printerResHeight = ((double)e.PageBounds.Height / 100);
+							areaWidthInches = ((double)e.PageBounds.Width / 100);
+							areaHeightInches = ((double)e.PageBounds.Height / 100);
 						}
 						else
 						{
 							// Printable area in inches, taken as clip pixels divided by the
 							// printer resolution.
-							printerResWidth = ((double)clip.Width / e.PageSettings.PrinterResolution.X);
-							printerResHeight = ((double)clip.Height / e.PageSettings.PrinterResolution.Y);
+							areaWidthInches = ((double)clip.Width / e.PageSettings.PrinterResolution.X);
+							areaHeightInches = ((double)clip.Height / e.PageSettings.PrinterResolution.Y);
 						}
 						// Image size in inches from its pixel count and its own resolution,
 						// compared with the paper size in inches.
@@ -164,7 +164,7 @@ namespace Nordaza.Scan.App
 						
 						// Scaling applies only when the image is wider or taller than the
 						// available area; smaller images print unscaled.
-						if ((printerResWidth < origWidth) || (printerResHeight < origHeight))
+						if ((areaWidthInches < origWidth) || (areaHeightInches < origHeight))
 						{
 							// ...fit... 
 							if ((int)newHeight <= rectDraw.Height)
@@ -287,7 +287,7 @@ namespace Nordaza.Scan.App
 						{
 							foreach (IDocument doc in m_selection)
 							{
-								foreach (IPage page in (IEnumerable)m_selection.GetPageSelection(doc))
+								foreach (IPage page in m_selection.GetPageSelection(doc))
 								{
 									m_pages.Add(page);
 								}

@@ -61,7 +61,7 @@ namespace Nordaza.Scan.App
 				lock (lockObject)
 				{
 					CheckInit();
-					int scaleOption = 0;
+					int scaleOption;
 					// Unparsable or missing text yields 0.
 					if (int.TryParse(m_printSettings.ScalingType, out scaleOption))
 						return scaleOption;
@@ -108,7 +108,7 @@ namespace Nordaza.Scan.App
 				lock (lockObject)
 				{
 					CheckInit();
-					int docRangeOption = 1;
+					int docRangeOption;
 					// Unparsable or missing text yields 1, matching the field default.
 					if (int.TryParse(m_printSettings.DocumentRangeType, out docRangeOption))
 						return docRangeOption;

@@ -130,7 +130,7 @@ namespace Nordaza.Scan.App
 			this.m_menuViewFitToWindow = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuViewFitToWidth = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuViewFitToHeight = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand11 = new System.Windows.Forms.ToolStripMenuItem();
+			this.m_menuViewSaveLayout = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuPage = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuDocument = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuFileExportAll = new System.Windows.Forms.ToolStripMenuItem();
@@ -1142,7 +1142,7 @@ namespace Nordaza.Scan.App
             this.m_menuViewFitToWindow,
             this.m_menuViewFitToWidth,
             this.m_menuViewFitToHeight,
-            this.menuCommand11});
+            this.m_menuViewSaveLayout});
 			this.m_menuView.Name = "m_menuView";
 			resources.ApplyResources(this.m_menuView, "m_menuView");
 			this.m_menuView.DropDownClosed += new System.EventHandler(this.m_MainMenuClosed);
@@ -1252,12 +1252,12 @@ namespace Nordaza.Scan.App
 			this.m_menuViewFitToHeight.Click += new System.EventHandler(this.m_menuViewFitToHeight_Click);
 			this.m_menuViewFitToHeight.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand11
+			// m_menuViewSaveLayout
 			// 
-			this.menuCommand11.Name = "menuCommand11";
-			resources.ApplyResources(this.menuCommand11, "menuCommand11");
-			this.menuCommand11.Click += new System.EventHandler(this.menuCommand11_Click);
-			this.menuCommand11.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
+			this.m_menuViewSaveLayout.Name = "m_menuViewSaveLayout";
+			resources.ApplyResources(this.m_menuViewSaveLayout, "m_menuViewSaveLayout");
+			this.m_menuViewSaveLayout.Click += new System.EventHandler(this.m_menuViewSaveLayout_Click);
+			this.m_menuViewSaveLayout.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
 			// m_menuPage
 			// 

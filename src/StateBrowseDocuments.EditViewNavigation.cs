@@ -207,7 +207,7 @@ namespace Nordaza.Scan.App
                         m_dragndrop = true;
                         m_dndFilecount = 0;
                         m_dropPageIndex = drop_target_index;
-                        IProfileInfo ip = m_globals.ProcessingCore.GetProfileInfo("9003156D-C6B5-45F0-BF93-99F4D89C32DD_NORDAZA_DnD");
+                        IProfileInfo ip = m_globals.ProcessingCore.GetProfileInfo(ProcessingCore.ImportProfileUID);
                         // m_dropDoc was already set from the focused document above, so this
                         // repeats the same value.
                         if (m_dropDoc == null)
@@ -246,7 +246,7 @@ namespace Nordaza.Scan.App
                     
                     // cmd needs a selection as source and a target
                     // as source create a new selection of the pages read from the clipboard
-                    DocumentSelection ds = (DocumentSelection) ((ICloneable)m_selection).Clone();
+                    DocumentSelection ds = (DocumentSelection) m_selection.Clone();
                     ds.Clear();
                     ds.AddDocument(targetDoc);
                     IPageSelection ps = ds.GetPageSelection(targetDoc);
@@ -341,7 +341,6 @@ namespace Nordaza.Scan.App
 
                 // Build Selection
                 ArrayList documents = new ArrayList();
-                DocumentSelection ds = new DocumentSelection(m_globals.PersistentStock);
 
                 using (new StockReadLock(m_globals.PersistentStock))
                     {
@@ -664,12 +663,12 @@ namespace Nordaza.Scan.App
             CloseInputProgressForm();
 
             m_globals.PersistentStock.AllowDocSelChange = true;
-            int sva = m_globals.PersistentStock.StockChangeNotificationOnAddInterval;
+            int notificationInterval = m_globals.PersistentStock.StockChangeNotificationOnAddInterval;
             IDocumentSelection resultingSelection = null;
             bool selectScannedDoc = m_globals.GeneralSettings.SelectScannedDoc;
             // A selection is built only when add notifications are throttled or scanned documents
             // are not auto-selected. Otherwise the stock notifications already update it.
-            if (sva > 0 || (!selectScannedDoc))
+            if (notificationInterval > 0 || (!selectScannedDoc))
                 {
                 using (new StockReadLock(m_globals.PersistentStock))
                     {
@@ -732,7 +731,7 @@ namespace Nordaza.Scan.App
                             startIndex = oldDocPageCount;
                         }
 
-                    for (int i = startIndex, ute = doc.PageCount; i < ute; i++)
+                    for (int i = startIndex, pageCount = doc.PageCount; i < pageCount; i++)
                         {
                         if (doc.PageAt(i).IsInGroup("marker:quality"))
                             {
@@ -839,11 +838,10 @@ namespace Nordaza.Scan.App
                 m_dragndrop = true;
                 m_dndFilecount = 0;
                 m_dropPageIndex = Index;
-                IProfileInfo ip = m_globals.ProcessingCore.GetProfileInfo("9003156D-C6B5-45F0-BF93-99F4D89C32DD_NORDAZA_DnD");
+                IProfileInfo ip = m_globals.ProcessingCore.GetProfileInfo(ProcessingCore.ImportProfileUID);
 
                 Clipboard.SetData(System.Windows.Forms.DataFormats.FileDrop, e.Data.GetData(System.Windows.Forms.DataFormats.FileDrop));
 
-                string[] filelist = (string[])e.Data.GetData(System.Windows.Forms.DataFormats.FileDrop);
               
                 RecordOldDocs();
                 ip.ExecuteDragnDropInput(m_globals.PersistentStock, m_dropDoc, Handle, this, Nordaza.Scan.ScanProcessing.ThreadPrio.Normal, Index);
@@ -893,7 +891,7 @@ namespace Nordaza.Scan.App
             int iter = m_dropPageIndex;
             try
                 {
-                IPage doc_p;
+                IPage firstPage;
                 using (new StockReadLock(m_globals.PersistentStock))
                     {
                     for (int i = 1; i <= m_dndFilecount; i++)
@@ -903,9 +901,9 @@ namespace Nordaza.Scan.App
                         pages.Add(m_dropDoc.PageAt(iter++));
                         }
                     docs.Add(new DocWithPages(m_dropDoc, pages));
-                    doc_p = m_dropDoc.PageAt(m_dropPageIndex);
+                    firstPage = m_dropDoc.PageAt(m_dropPageIndex);
                     }
-                m_selection.SetFocus(m_dropDoc, doc_p);
+                m_selection.SetFocus(m_dropDoc, firstPage);
                 m_selection.ReplaceSelection(docs);
                 }
             catch (Exception ex)
@@ -933,15 +931,15 @@ namespace Nordaza.Scan.App
             {
             // Tab is sent to dialog key handling, so focus moves on instead of the page view
             // consuming it.
-            if (((IViewTabInfo)(object)m_view).PageViewHasFocus && (keyData == Keys.Tab))
+            if (((IViewTabInfo)m_view).PageViewHasFocus && (keyData == Keys.Tab))
                 {
                 return ProcessDialogKey(keyData);
                 }
 
             // In the indexing and properties tabs, Delete and the copy, paste and cut shortcuts go
             // to the focused control instead of acting on pages.
-            if (((IViewTabInfo)(object)m_view).ActiveTabPageId == "Nordaza.Scan.View.ViewWindowIndexing" ||
-                ((IViewTabInfo)(object)m_view).ActiveTabPageId == "Nordaza.Scan.View.ViewWindowProperties")
+            if (((IViewTabInfo)m_view).ActiveTabPageId == "Nordaza.Scan.View.ViewWindowIndexing" ||
+                ((IViewTabInfo)m_view).ActiveTabPageId == "Nordaza.Scan.View.ViewWindowProperties")
                 {
                 switch (keyData)
                     {
@@ -1020,7 +1018,7 @@ namespace Nordaza.Scan.App
                             {
                             // Compares by reference to match menu entries to view items through
                             // their shared Tag object.
-                            if ((object)v.Tag == m.Tag)
+                            if (v.Tag == m.Tag)
                                 {
                                 m.Enabled = enabled;
                                 break;

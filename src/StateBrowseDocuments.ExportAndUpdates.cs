@@ -293,7 +293,7 @@ namespace Nordaza.Scan.App
 		{
 			// Marker compared against profile input and export IDs; a match means no input or
 			// export is configured and the related menu items stay disabled.
-			return "(NULL)";
+			return AppGlobals.InvalidUID;
 		}
 
 		#endregion // Archiving
@@ -390,16 +390,14 @@ namespace Nordaza.Scan.App
 		/// <param name="selection">Selection of documents to update.</param>
 		internal void UpdateToolBarButtons(IDocumentSelection selection)
 		{
-			// Despite its name, this flag tracks whether any pages are selected; it drives the
-			// page and navigation toolbars.
-			bool docsSelected = (selection.TotalPageCount != 0);
+			bool pagesSelected = (selection.TotalPageCount != 0);
 			bool selectedDocsCountGreaterThanZero = (selection.Count != 0);
 			bool totalPagesGreaterThanZero = (selection.TotalPageCount > 0);
 
 			// The page toolbars are refreshed only when page-selection state changed since the
 			// last call, or whenever no document is selected.
-			if (m_pagesSelected != docsSelected || selection.Count == 0)
-				UpdateToolBarButtonsPageSelectionChanged(docsSelected);
+			if (m_pagesSelected != pagesSelected || selection.Count == 0)
+				UpdateToolBarButtonsPageSelectionChanged(pagesSelected);
 
 			// Update toolbar buttons
 			foreach (ToolStripItem item in this.toolStripDocument.Items)
@@ -445,7 +443,7 @@ namespace Nordaza.Scan.App
 
 			// Stored for the comparison at the top of the next call.
 			this.m_docsSelected = selectedDocsCountGreaterThanZero;
-			this.m_pagesSelected = docsSelected;
+			this.m_pagesSelected = pagesSelected;
 
 			// Update toolbar page buttons
 			foreach (ToolStripItem item in this.toolStripMain.Items)
@@ -495,7 +493,7 @@ namespace Nordaza.Scan.App
 					}
 					else
 					{
-						SetToolStripItemEnable(item, docsSelected);
+						SetToolStripItemEnable(item, pagesSelected);
 					}
 				}
 			}
@@ -1076,7 +1074,7 @@ namespace Nordaza.Scan.App
 
 		private void m_menuEditSelectAll_Click(object sender, EventArgs e)
 		{
-			DocumentSelection selection = SelectAll();
+			SelectAll();
 		}
 
 		private void m_menuEditInvert_Click(object sender, EventArgs e)
@@ -1109,12 +1107,12 @@ namespace Nordaza.Scan.App
 				CopyToClipboard();
 
 				DeletePageCommand deletePages = new DeletePageCommand(m_selection, true);
-				IDocumentSelection po = deletePages.Process();
+				IDocumentSelection result = deletePages.Process();
 				// The result selection is adopted only if it still has a focused page; otherwise
 				// the current selection is kept.
-				if (po.FocusedDocument != null && po.FocusedPage != null)
+				if (result.FocusedDocument != null && result.FocusedPage != null)
 				{
-					m_selection.CopyFrom(po);
+					m_selection.CopyFrom(result);
 				}
 				m_selection.Synchronize(true);
 			}

@@ -143,7 +143,7 @@ namespace Nordaza.Scan.App
         private ToolStripMenuItem m_menuViewFitToWindow;
         private ToolStripMenuItem m_menuViewFitToWidth;
         private ToolStripMenuItem m_menuViewFitToHeight;
-        private ToolStripMenuItem menuCommand11;
+        private ToolStripMenuItem m_menuViewSaveLayout;
         private ToolStripMenuItem m_menuPage;
         private ToolStripMenuItem m_menuDocument;
         private ToolStripMenuItem m_menuFileExportAll;

@@ -124,8 +124,8 @@ namespace Nordaza.Scan.App
         {
             if (this.InvokeRequired)
             {
-                SetToolStripItemEnableCallback id = new SetToolStripItemEnableCallback(SetToolStripItemEnable);
-                this.Invoke(id, new Object[] { menuItem, enable });
+                SetToolStripItemEnableCallback callback = new SetToolStripItemEnableCallback(SetToolStripItemEnable);
+                this.Invoke(callback, new Object[] { menuItem, enable });
             }
             else
                 menuItem.Enabled = enable;
@@ -155,18 +155,18 @@ namespace Nordaza.Scan.App
 
             try
             {
-                using (OpenFileDialog openFileDialog1 = new OpenFileDialog())
+                using (OpenFileDialog openFileDialog = new OpenFileDialog())
                 {
-                    openFileDialog1.Filter = @"All files (*.*)|*.*|All supported files (*.bmp;*.jpg;*.pdf;*.tif)|*.bmp;*.jpg;*.pdf;*.tif|"
+                    openFileDialog.Filter = @"All files (*.*)|*.*|All supported files (*.bmp;*.jpg;*.pdf;*.tif)|*.bmp;*.jpg;*.pdf;*.tif|"
                                            + @"TIFF files (*.tif)|*.tif|JPEG files (*.jpg)|*.jpg|Bitmaps (*.bmp)|*.bmp|PDF files (*.pdf)|*.pdf";
 
                     // FilterIndex is 1-based, so 2 preselects "All supported files" rather than "All
                     // files".
-                    openFileDialog1.FilterIndex = 2;
-                    openFileDialog1.Multiselect = true;
+                    openFileDialog.FilterIndex = 2;
+                    openFileDialog.Multiselect = true;
 
                     // Show the dialog and get result.
-                    if (openFileDialog1.ShowDialog(this) == DialogResult.OK)
+                    if (openFileDialog.ShowDialog(this) == DialogResult.OK)
                     {
                         // info to user
                         SetMenuStateForScanning(true);
@@ -176,7 +176,7 @@ namespace Nordaza.Scan.App
 
                         // get operation
                         IProfileInfo currentProfile = m_globals.ProcessingCore.GetProfileInfo(
-                            "9003156D-C6B5-45F0-BF93-99F4D89C32DD_NORDAZA_DnD");
+                            ProcessingCore.ImportProfileUID);
 
                         // Reset the drop state so that this import starts a new document from page 0
                         // and is counted from zero files, with no leftovers from an earlier drop.
@@ -188,7 +188,7 @@ namespace Nordaza.Scan.App
                         // Create drag and drop data format with file names
                         // This file names are used in NORDAZA filter driver
                         // Files will be taken from clipboard and imported to NORDAZA Archive
-                        Clipboard.SetData(System.Windows.Forms.DataFormats.FileDrop, openFileDialog1.FileNames);
+                        Clipboard.SetData(System.Windows.Forms.DataFormats.FileDrop, openFileDialog.FileNames);
                         RecordOldDocs();
                     
                         // m_dropDoc is null here, so a new document is created in the persistent
@@ -197,7 +197,7 @@ namespace Nordaza.Scan.App
                         currentProfile.ExecuteDragnDropInput(m_globals.PersistentStock,
                             m_dropDoc,                                  // If null will create new document in persisten stock
                             this.Handle,                                // needed for callbacks
-                            (IManualOperationCallback)this,             // this is called for callback on DocumentFinished event
+                            this,                                       // this is called for callback on DocumentFinished event
                             ThreadPrio.NotSet,
                             0);                                         // Is not seleted document, so -1 is not needed
                     }
@@ -225,13 +225,13 @@ namespace Nordaza.Scan.App
         {
             try
             {
-                string reg_value_ro_stamp;
+                string removeOutputOps;
                 using (RegistryKey key = Registry.LocalMachine.OpenSubKey(
                     "Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan"))
-                    reg_value_ro_stamp = (string)key?.GetValue("B:RemoveOutputOps");
+                    removeOutputOps = (string)key?.GetValue("B:RemoveOutputOps");
 
-                if (!string.IsNullOrEmpty(reg_value_ro_stamp) &&
-                    reg_value_ro_stamp.Equals("true", StringComparison.InvariantCultureIgnoreCase))
+                if (!string.IsNullOrEmpty(removeOutputOps) &&
+                    removeOutputOps.Equals("true", StringComparison.InvariantCultureIgnoreCase))
                 {
                     System.Diagnostics.Trace.WriteLine("RemoveOutputOps key is set to true at HKLM", "6.LOGSEV");
                     this.m_RemoveOutputManualOperations = true;
@@ -243,10 +243,10 @@ namespace Nordaza.Scan.App
                 {
                     using (RegistryKey key = Registry.CurrentUser.OpenSubKey(
                         "Software\\NORDAZA\\NORDAZA_ARCHIVE\\6.0\\Scan\\HKLM\\CustomSettings"))
-                        reg_value_ro_stamp = (string)key?.GetValue("B:RemoveOutputOps");
+                        removeOutputOps = (string)key?.GetValue("B:RemoveOutputOps");
 
-                    if (!string.IsNullOrEmpty(reg_value_ro_stamp) &&
-                        reg_value_ro_stamp.Equals("true", StringComparison.InvariantCultureIgnoreCase))
+                    if (!string.IsNullOrEmpty(removeOutputOps) &&
+                        removeOutputOps.Equals("true", StringComparison.InvariantCultureIgnoreCase))
                     {
                         System.Diagnostics.Trace.WriteLine("RemoveOutputOps key is set to true at HKCU", "6.LOGSEV");
                         this.m_RemoveOutputManualOperations = true;
@@ -524,8 +524,8 @@ namespace Nordaza.Scan.App
                 m_menuViewFitToHeight.Click -= m_menuViewFitToHeight_Click;
                 m_menuViewFitToHeight.MouseLeave -= m_menu_DeSelected;
                 // menu for operations
-                menuCommand11.Click -= menuCommand11_Click;
-                menuCommand11.MouseLeave -= m_menu_DeSelected;
+                m_menuViewSaveLayout.Click -= m_menuViewSaveLayout_Click;
+                m_menuViewSaveLayout.MouseLeave -= m_menu_DeSelected;
 
                 m_menuPage.DropDownClosed -= m_MainMenuClosed;
                 m_menuPage.DropDownOpening -= m_menuPage_DropDownOpening;
@@ -551,12 +551,12 @@ namespace Nordaza.Scan.App
         /// </summary>
         private void DisposeToolStripsAndMenuItems()
         {
-            System.Reflection.FieldInfo[] fielaInfos = this.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-            for (int i = 0; i < fielaInfos.Length; i++)
+            System.Reflection.FieldInfo[] fieldInfos = this.GetType().GetFields(System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+            for (int i = 0; i < fieldInfos.Length; i++)
             {
-                if (fielaInfos[i].FieldType.Equals(typeof(System.Windows.Forms.ToolStripMenuItem)))
+                if (fieldInfos[i].FieldType.Equals(typeof(System.Windows.Forms.ToolStripMenuItem)))
                 {
-                    System.Windows.Forms.ToolStripMenuItem toolStripMenuItem = fielaInfos[i].GetValue(this) as System.Windows.Forms.ToolStripMenuItem;
+                    System.Windows.Forms.ToolStripMenuItem toolStripMenuItem = fieldInfos[i].GetValue(this) as System.Windows.Forms.ToolStripMenuItem;
                     // Menu item fields may be null, so they are checked before Dispose. Separator,
                     // label and panel fields are disposed without a check.
                     if (toolStripMenuItem != null)
@@ -564,23 +564,23 @@ namespace Nordaza.Scan.App
                         toolStripMenuItem.Dispose();
                     }
                 }
-                else if (fielaInfos[i].FieldType.Equals(typeof(System.Windows.Forms.ToolStrip)))
+                else if (fieldInfos[i].FieldType.Equals(typeof(System.Windows.Forms.ToolStrip)))
                 {
                     // Whole toolbars go through DisposeToolStrip, which also detaches the handlers
                     // of each item and disposes the menu item commands behind them.
-                    DisposeToolStrip(fielaInfos[i].GetValue(this) as System.Windows.Forms.ToolStrip);
+                    DisposeToolStrip(fieldInfos[i].GetValue(this) as System.Windows.Forms.ToolStrip);
                 }
-                else if (fielaInfos[i].FieldType.Equals(typeof(System.Windows.Forms.ToolStripSeparator)))
+                else if (fieldInfos[i].FieldType.Equals(typeof(System.Windows.Forms.ToolStripSeparator)))
                 {
-                    (fielaInfos[i].GetValue(this) as System.Windows.Forms.ToolStripSeparator).Dispose();
+                    (fieldInfos[i].GetValue(this) as System.Windows.Forms.ToolStripSeparator).Dispose();
                 }
-                else if (fielaInfos[i].FieldType.Equals(typeof(System.Windows.Forms.ToolStripLabel)))
+                else if (fieldInfos[i].FieldType.Equals(typeof(System.Windows.Forms.ToolStripLabel)))
                 {
-                    (fielaInfos[i].GetValue(this) as System.Windows.Forms.ToolStripLabel).Dispose();
+                    (fieldInfos[i].GetValue(this) as System.Windows.Forms.ToolStripLabel).Dispose();
                 }
-                else if (fielaInfos[i].FieldType.Equals(typeof(System.Windows.Forms.Panel)))
+                else if (fieldInfos[i].FieldType.Equals(typeof(System.Windows.Forms.Panel)))
                 {
-                    (fielaInfos[i].GetValue(this) as System.Windows.Forms.Panel).Dispose();
+                    (fieldInfos[i].GetValue(this) as System.Windows.Forms.Panel).Dispose();
                 }
             }
         }

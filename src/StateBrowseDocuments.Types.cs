@@ -25,9 +25,9 @@ public partial class StateBrowseDocuments : StateGUI, IManualOperationCallback
         {
             // Both items must be IManualOperation; any other type gives null from the cast and
             // throws when Name is read.
-            var str1 = (x as IManualOperation).Name;
-            var str2 = (y as IManualOperation).Name;
-            return str1.CompareTo(str2);
+            var xName = (x as IManualOperation).Name;
+            var yName = (y as IManualOperation).Name;
+            return xName.CompareTo(yName);
         }
     }
 

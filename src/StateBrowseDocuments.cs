@@ -16,7 +16,6 @@ using Nordaza.Scan.ScanCore.Operations;
 using Nordaza.Scan.ScanProcessing;
 using Nordaza.Scan.View;
 using ToolStrips = Nordaza.Scan.App.ToolStripsState;
-#pragma warning disable CA1416 // Valida la compatibilidad de la plataforma
 
 #endregion
 
@@ -31,7 +30,7 @@ namespace Nordaza.Scan.App {
         /// <param name="selection">The selection.</param>
         /// <returns>An array of menu items.</returns>
         public MenuItem[] CreatePageOperationsForScanning(IDocumentSelection selection) {
-            SelectionEventManager.Category[] x = {
+            SelectionEventManager.Category[] categories = {
                 new SelectionEventManager.Category(EManualOperationType.PageImageFilter, "PageOp_ImageFilter"),
                 new SelectionEventManager.Category(EManualOperationType.PageColorDepth, "PageOp_ColorDepth"),
                 new SelectionEventManager.Category(EManualOperationType.PageRotation, "PageOp_Rotation"),
@@ -39,7 +38,7 @@ namespace Nordaza.Scan.App {
             };
 
             // Only these four page categories are offered while scanning.
-            return new SelectionEventManager(selection, m_globals, this, Handle, x).Operations;
+            return new SelectionEventManager(selection, m_globals, this, Handle, categories).Operations;
         }
 
         /// <summary>
@@ -48,13 +47,13 @@ namespace Nordaza.Scan.App {
         /// <param name="selection">The selection.</param>
         /// <returns>An array of menu items.</returns>
         public MenuItem[] CreateDocumentOperationsForScanning(IDocumentSelection selection) {
-            SelectionEventManager.Category[] x = {
+            SelectionEventManager.Category[] categories = {
                 new SelectionEventManager.Category(EManualOperationType.DocumentManipulator, "DocOp_Manipulator")
             };
 
             // During scanning, document operations are limited to manipulators, and only the
             // scanning subset the manager exposes is returned.
-            return new SelectionEventManager(selection, m_globals, this, Handle, x).ScanDocOperations;
+            return new SelectionEventManager(selection, m_globals, this, Handle, categories).ScanDocOperations;
         }
 
         /// <summary>
@@ -144,19 +143,19 @@ namespace Nordaza.Scan.App {
                     enumTypeTable, EManualOperationType.Output);
             }
 
-            // create menu IexplorerCommands
-            List<ToolStripMenuItem> ctxMenuIexplorerCommands = new List<ToolStripMenuItem>();
+            // collect the output commands
+            List<ToolStripMenuItem> outputCommands = new List<ToolStripMenuItem>();
             // The items are copied out first because adding a ToolStripItem to another menu
             // removes it from its current owner. Moving them while enumerating
             // operationMainOutput.DropDownItems would change that collection during the loop.
             foreach (ToolStripMenuItem commandMenu in operationMainOutput.DropDownItems)
-                ctxMenuIexplorerCommands.Add(commandMenu);
+                outputCommands.Add(commandMenu);
 
             // The output commands go in just above the last two existing File menu items, so those
             // two stay at the bottom. Each insert is placed before them, so the commands keep
             // their sorted order.
-            foreach (ToolStripMenuItem ctxMenuIexplorerCommand in ctxMenuIexplorerCommands)
-                m_menuFile.DropDownItems.Insert(m_menuFile.DropDownItems.Count - 2, ctxMenuIexplorerCommand);
+            foreach (ToolStripMenuItem outputCommand in outputCommands)
+                m_menuFile.DropDownItems.Insert(m_menuFile.DropDownItems.Count - 2, outputCommand);
 
 
             // recognition
@@ -186,12 +185,12 @@ namespace Nordaza.Scan.App {
                 return;
             }
 
-            IManualOperation[] op = new IManualOperation[recList.Count];
+            IManualOperation[] ops = new IManualOperation[recList.Count];
             for (int i = 0; i < recList.Count; i++)
-                op[i] = recList[i] as IManualOperation;
+                ops[i] = recList[i] as IManualOperation;
             // Commands are sorted with ManualOpsComparer, so menu and toolbar order do not depend
             // on the order the core returned them.
-            Array.Sort(op, new ManualOpsComparer());
+            Array.Sort(ops, new ManualOpsComparer());
 
             // A separator sets this group apart from items already in the menu. An empty menu gets
             // none.
@@ -206,7 +205,7 @@ namespace Nordaza.Scan.App {
                     strip.Items.Add(new ToolStripSeparator());
             }
 
-            foreach (IManualOperation manualOp in op) {
+            foreach (IManualOperation manualOp in ops) {
                 string uid = manualOp.UID;
                 Image icon16 = IconLoader.GetCachedIcon(uid, manualOp.Icon);
 
@@ -587,17 +586,17 @@ namespace Nordaza.Scan.App {
         /// </summary>
         /// <param name="sender">The sender.</param>
         /// <param name="e">The <see cref="EventArgs" /> instance containing the event data.</param>
-        private void menuCommand11_Click(object sender, EventArgs e) {
-            SaveFileDialog s = new SaveFileDialog();
-            s.DefaultExt = "layout";
-            s.AddExtension = true;
-            s.CheckFileExists = false;
+        private void m_menuViewSaveLayout_Click(object sender, EventArgs e) {
+            SaveFileDialog dialog = new SaveFileDialog();
+            dialog.DefaultExt = "layout";
+            dialog.AddExtension = true;
+            dialog.CheckFileExists = false;
             // The layout file is written only when the dialog is confirmed. The file does not need
             // to exist beforehand.
-            if (s.ShowDialog(this) == DialogResult.OK) {
+            if (dialog.ShowDialog(this) == DialogResult.OK) {
                 FileConfigNode node = new FileConfigNode();
                 ViewManager.Default.SaveView(m_view, node);
-                node.Save(s.FileName);
+                node.Save(dialog.FileName);
             }
         }
 

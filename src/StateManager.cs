@@ -650,17 +650,17 @@ namespace Nordaza.Scan.App
 
                 // find where to insert (linear search is all we can do)
 
-                int for_ = j - 1;
+                int i = j - 1;
 
                 // The comparer returns -1 when the earlier element lies before the new one, so
                 // elements are shifted while they sort before it; the result is ordered by
                 // descending Y, then descending X. Equal elements are not shifted, which keeps
                 // their input order.
-                for (; for_ >= 0 && LocationComparer(strips[for_], strip) < 0; for_--)
+                for (; i >= 0 && LocationComparer(strips[i], strip) < 0; i--)
 
                 {
 
-                    strips[for_ + 1] = strips[for_];
+                    strips[i + 1] = strips[i];
 
                 }
 
@@ -668,7 +668,7 @@ namespace Nordaza.Scan.App
 
                 // insert strip
 
-                strips[for_ + 1] = strip;
+                strips[i + 1] = strip;
 
             }
 
@@ -780,7 +780,7 @@ namespace Nordaza.Scan.App
 
                 {
 
-                    List<ToolStripPlusLocation> toolStrips = (List<ToolStripPlusLocation>)toolStripsPerRow[rowNo];
+                    List<ToolStripPlusLocation> toolStrips = toolStripsPerRow[rowNo];
 
                     StableSort(toolStrips);
                     if (s_joinAppends)
@@ -847,7 +847,7 @@ namespace Nordaza.Scan.App
 
                 {
 
-                    List<ToolStripPlusLocation> toolStrips = (List<ToolStripPlusLocation>)toolStripsPerRow[rowNo];
+                    List<ToolStripPlusLocation> toolStrips = toolStripsPerRow[rowNo];
                     if (s_joinAppends)
                         toolStrips[0].strip.Width = 10000;
 
@@ -921,9 +921,9 @@ namespace Nordaza.Scan.App
 
                         int row = GetIntAttribute("Row", attrCollection);
 
-                        int loc_X = GetIntAttribute("X", attrCollection);
+                        int x = GetIntAttribute("X", attrCollection);
 
-                        int loc_Y = GetIntAttribute("Y", attrCollection);
+                        int y = GetIntAttribute("Y", attrCollection);
 
                         ToolStrip strip = rebar2Strip[attrName.Value];
 
@@ -938,7 +938,7 @@ namespace Nordaza.Scan.App
                             // Every strip after the first in a row is inserted at the front, so
                             // the list holds the bands of that row in reverse document order
                             // before it is sorted.
-                            toolStripsPerRow[row].Insert(0, new ToolStripPlusLocation(strip, loc_X, loc_Y));
+                            toolStripsPerRow[row].Insert(0, new ToolStripPlusLocation(strip, x, y));
 
                         }
 
@@ -948,7 +948,7 @@ namespace Nordaza.Scan.App
 
                             List<ToolStripPlusLocation> strips = new List<ToolStripPlusLocation>();
 
-                            strips.Add(new ToolStripPlusLocation(strip, loc_X, loc_Y));
+                            strips.Add(new ToolStripPlusLocation(strip, x, y));
 
                             toolStripsPerRow.Add(row, strips);
 
@@ -1109,10 +1109,6 @@ namespace Nordaza.Scan.App
             strip.Visible = GetBoolAttribute("Visible", attributes);
 
             bool bUseLargeImages = GetBoolAttribute("UseLargeImages", attributes);
-
-            XmlNodeList children = bandNode.ChildNodes;
-
-
 
             List<ToolStripItem> bandItems = new List<ToolStripItem>();
 
@@ -1299,7 +1295,7 @@ namespace Nordaza.Scan.App
 
                     {
 
-                        bool isContained = true;
+                        bool isMissing = true;
 
                         foreach (ToolStripItem bandItem in bandItems)
 
@@ -1317,10 +1313,7 @@ namespace Nordaza.Scan.App
 
                             {
 
-                                // Despite its name, isContained is false when the item is already
-                                // in bandItems; the item is appended only when it is not found
-                                // there.
-                                isContained = false;
+                                isMissing = false;
 
                                 break;
 
@@ -1330,7 +1323,7 @@ namespace Nordaza.Scan.App
 
 
 
-                        if (isContained)
+                        if (isMissing)
 
                         {
 
@@ -1610,9 +1603,7 @@ namespace Nordaza.Scan.App
 
 
 
-            // Although this flag is named useSmallImages, it is set when the first two-image
-            // button shows its large image, and it is written out as UseLargeImages.
-            bool useSmallImages = false;
+            bool useLargeImages = false;
 
             foreach (ToolStripItem item in strip.Items)
 
@@ -1628,7 +1619,7 @@ namespace Nordaza.Scan.App
 
                     {
 
-                        useSmallImages = true;
+                        useLargeImages = true;
 
                     }
 
@@ -1648,7 +1639,7 @@ namespace Nordaza.Scan.App
 
                     {
 
-                        useSmallImages = true;
+                        useLargeImages = true;
 
                     }
 
@@ -1660,7 +1651,7 @@ namespace Nordaza.Scan.App
 
 
 
-            if (useSmallImages)
+            if (useLargeImages)
 
             {
 
@@ -1791,19 +1782,13 @@ namespace Nordaza.Scan.App
 
 
 
-            // count rows
-
-            int iRowNbr=0;
-
-            int iRowCoil=0;
+            int rowY=0;
 
             foreach (ToolStripPanelRow row in panel.Rows)
 
             {
 
-                iRowNbr++;
-
-                int hWndRow = row.Bounds.X;
+                int stripX = row.Bounds.X;
 
                 foreach (ToolStrip strip in row.Controls)
 
@@ -1816,9 +1801,9 @@ namespace Nordaza.Scan.App
                         // Visible strips are packed from the row's left edge, one after another,
                         // with no gaps. For example, widths of 100 and 80 give X positions of 0
                         // and 100.
-                        strip.Location = new Point(hWndRow, iRowCoil);
+                        strip.Location = new Point(stripX, rowY);
 
-                        hWndRow += strip.Width;
+                        stripX += strip.Width;
 
                     }
 
@@ -1826,7 +1811,7 @@ namespace Nordaza.Scan.App
 
                 // The Y position of each row is the sum of the heights of all rows above it,
                 // including rows that have no visible strip.
-                iRowCoil += row.Bounds.Height;
+                rowY += row.Bounds.Height;
 
             }
 
@@ -1902,16 +1887,16 @@ namespace Nordaza.Scan.App
 
                 // find where to insert (linear search is all we can do)
 
-                int for_ = j - 1;
+                int i = j - 1;
 
                 // Because of the "<= 0" test, strips with equal X are shifted too, so their input
                 // order is reversed and this sort is not stable. Strips with different X end up in
                 // descending X order.
-                for (; for_ >= 0 && LocationComparer(strips[for_], strip) <= 0; for_--)
+                for (; i >= 0 && LocationComparer(strips[i], strip) <= 0; i--)
 
                 {
 
-                    strips[for_ + 1] = strips[for_];
+                    strips[i + 1] = strips[i];
 
                 }
 
@@ -1919,7 +1904,7 @@ namespace Nordaza.Scan.App
 
                 // insert strip
 
-                strips[for_ + 1] = strip;
+                strips[i + 1] = strip;
 
             }
 

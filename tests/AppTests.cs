@@ -371,7 +371,7 @@ namespace Nordaza.Scan.Tests
 			m_app.MenuItem("m_menuView", "Document tree").PerformClick();
 			string file = Path.Combine(m_app.Temp, "view.layout");
 			m_app.Answer("DialogForm", ChooseFile(file));
-			m_app.Click("menuCommand11");
+			m_app.Click("m_menuViewSaveLayout");
 			FileConfigNode saved = new FileConfigNode();
 			saved.Load(file);
 			Assert.DoesNotContain(ViewWindowDocumentTree.Id, saved.GetString("Windows"));
