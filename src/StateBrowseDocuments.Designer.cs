@@ -77,36 +77,36 @@ namespace Nordaza.Scan.App
 			this.toolStripSeparator1 = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuFilePrintSetup = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuFilePrint = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand05 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuFileSepBeforeImport = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuFileImport = new System.Windows.Forms.ToolStripMenuItem();
 			this.toolStripSeparator12 = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuFileExit = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuEdit = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuEditUndo = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuEditRedo = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand16 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuEditSepBeforeCut = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuEditCut = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuEditCopy = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuEditPaste = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand20 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuEditSepBeforeSelect = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuEditSelectAll = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuEditInvert = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuEditSelectMarked = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand01 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuEditSepBeforeGoTo = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuGoTo = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationPrevPageWrap = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationNextPageWrap = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand02 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuGoToSepBeforePages = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuNavigationFirstPage = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationPrevPage = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationNextPage = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationLastPage = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand03 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuGoToSepBeforeDocuments = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuNavigationFirstDoc = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationPrevDoc1StPage = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationNextDoc1StPage = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationLastDoc = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand04 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuGoToSepBeforeMarkers = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuNavigationPrevBookmark = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationNextBookmark = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuNavigationPrevDeleteMarker = new System.Windows.Forms.ToolStripMenuItem();
@@ -120,13 +120,13 @@ namespace Nordaza.Scan.App
 			this.m_menuViewApplicationToolbar = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuViewNavigationToolbar = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuViewSepAfterViewItems = new System.Windows.Forms.ToolStripSeparator();
-			this.menuCommand10 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuViewSepBeforeLockGUI = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuViewLockGUI = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuViewResetLayout = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand06 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuViewSepBeforeZoom = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuZoomIn = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuZoomOut = new System.Windows.Forms.ToolStripMenuItem();
-			this.menuCommand07 = new System.Windows.Forms.ToolStripSeparator();
+			this.m_menuViewSepBeforeFit = new System.Windows.Forms.ToolStripSeparator();
 			this.m_menuViewFitToWindow = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuViewFitToWidth = new System.Windows.Forms.ToolStripMenuItem();
 			this.m_menuViewFitToHeight = new System.Windows.Forms.ToolStripMenuItem();
@@ -794,7 +794,7 @@ namespace Nordaza.Scan.App
             this.toolStripSeparator1,
             this.m_menuFilePrintSetup,
             this.m_menuFilePrint,
-            this.menuCommand05,
+            this.m_menuFileSepBeforeImport,
             this.m_menuFileImport,
             this.toolStripSeparator12,
             this.m_menuFileExit});
@@ -856,10 +856,10 @@ namespace Nordaza.Scan.App
 			this.m_menuFilePrint.Click += new System.EventHandler(this.m_menuFilePrint_Click);
 			this.m_menuFilePrint.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand05
+			// m_menuFileSepBeforeImport
 			// 
-			this.menuCommand05.Name = "menuCommand05";
-			resources.ApplyResources(this.menuCommand05, "menuCommand05");
+			this.m_menuFileSepBeforeImport.Name = "m_menuFileSepBeforeImport";
+			resources.ApplyResources(this.m_menuFileSepBeforeImport, "m_menuFileSepBeforeImport");
 			// 
 			// m_menuFileImport
 			// 
@@ -885,15 +885,15 @@ namespace Nordaza.Scan.App
 			this.m_menuEdit.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.m_menuEditUndo,
             this.m_menuEditRedo,
-            this.menuCommand16,
+            this.m_menuEditSepBeforeCut,
             this.m_menuEditCut,
             this.m_menuEditCopy,
             this.m_menuEditPaste,
-            this.menuCommand20,
+            this.m_menuEditSepBeforeSelect,
             this.m_menuEditSelectAll,
             this.m_menuEditInvert,
             this.m_menuEditSelectMarked,
-            this.menuCommand01,
+            this.m_menuEditSepBeforeGoTo,
             this.m_menuGoTo});
 			this.m_menuEdit.Name = "m_menuEdit";
 			resources.ApplyResources(this.m_menuEdit, "m_menuEdit");
@@ -913,10 +913,10 @@ namespace Nordaza.Scan.App
 			this.m_menuEditRedo.Click += new System.EventHandler(this.m_menuEditRedo_Click);
 			this.m_menuEditRedo.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand16
+			// m_menuEditSepBeforeCut
 			// 
-			this.menuCommand16.Name = "menuCommand16";
-			resources.ApplyResources(this.menuCommand16, "menuCommand16");
+			this.m_menuEditSepBeforeCut.Name = "m_menuEditSepBeforeCut";
+			resources.ApplyResources(this.m_menuEditSepBeforeCut, "m_menuEditSepBeforeCut");
 			// 
 			// m_menuEditCut
 			// 
@@ -939,10 +939,10 @@ namespace Nordaza.Scan.App
 			this.m_menuEditPaste.Click += new System.EventHandler(this.m_menuEditPaste_Click);
 			this.m_menuEditPaste.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand20
+			// m_menuEditSepBeforeSelect
 			// 
-			this.menuCommand20.Name = "menuCommand20";
-			resources.ApplyResources(this.menuCommand20, "menuCommand20");
+			this.m_menuEditSepBeforeSelect.Name = "m_menuEditSepBeforeSelect";
+			resources.ApplyResources(this.m_menuEditSepBeforeSelect, "m_menuEditSepBeforeSelect");
 			// 
 			// m_menuEditSelectAll
 			// 
@@ -965,27 +965,27 @@ namespace Nordaza.Scan.App
 			this.m_menuEditSelectMarked.Click += new System.EventHandler(this.m_menuEditSelectMarked_Click);
 			this.m_menuEditSelectMarked.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand01
+			// m_menuEditSepBeforeGoTo
 			// 
-			this.menuCommand01.Name = "menuCommand01";
-			resources.ApplyResources(this.menuCommand01, "menuCommand01");
+			this.m_menuEditSepBeforeGoTo.Name = "m_menuEditSepBeforeGoTo";
+			resources.ApplyResources(this.m_menuEditSepBeforeGoTo, "m_menuEditSepBeforeGoTo");
 			// 
 			// m_menuGoTo
 			// 
 			this.m_menuGoTo.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             this.m_menuNavigationPrevPageWrap,
             this.m_menuNavigationNextPageWrap,
-            this.menuCommand02,
+            this.m_menuGoToSepBeforePages,
             this.m_menuNavigationFirstPage,
             this.m_menuNavigationPrevPage,
             this.m_menuNavigationNextPage,
             this.m_menuNavigationLastPage,
-            this.menuCommand03,
+            this.m_menuGoToSepBeforeDocuments,
             this.m_menuNavigationFirstDoc,
             this.m_menuNavigationPrevDoc1StPage,
             this.m_menuNavigationNextDoc1StPage,
             this.m_menuNavigationLastDoc,
-            this.menuCommand04,
+            this.m_menuGoToSepBeforeMarkers,
             this.m_menuNavigationPrevBookmark,
             this.m_menuNavigationNextBookmark,
             this.m_menuNavigationPrevDeleteMarker,
@@ -1010,10 +1010,10 @@ namespace Nordaza.Scan.App
 			this.m_menuNavigationNextPageWrap.Click += new System.EventHandler(this.m_menuNavigationNextPageWrap_Click);
 			this.m_menuNavigationNextPageWrap.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand02
+			// m_menuGoToSepBeforePages
 			// 
-			this.menuCommand02.Name = "menuCommand02";
-			resources.ApplyResources(this.menuCommand02, "menuCommand02");
+			this.m_menuGoToSepBeforePages.Name = "m_menuGoToSepBeforePages";
+			resources.ApplyResources(this.m_menuGoToSepBeforePages, "m_menuGoToSepBeforePages");
 			// 
 			// m_menuNavigationFirstPage
 			// 
@@ -1043,10 +1043,10 @@ namespace Nordaza.Scan.App
 			this.m_menuNavigationLastPage.Click += new System.EventHandler(this.m_menuNavigationLastPage_Click);
 			this.m_menuNavigationLastPage.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand03
+			// m_menuGoToSepBeforeDocuments
 			// 
-			this.menuCommand03.Name = "menuCommand03";
-			resources.ApplyResources(this.menuCommand03, "menuCommand03");
+			this.m_menuGoToSepBeforeDocuments.Name = "m_menuGoToSepBeforeDocuments";
+			resources.ApplyResources(this.m_menuGoToSepBeforeDocuments, "m_menuGoToSepBeforeDocuments");
 			// 
 			// m_menuNavigationFirstDoc
 			// 
@@ -1076,10 +1076,10 @@ namespace Nordaza.Scan.App
 			this.m_menuNavigationLastDoc.Click += new System.EventHandler(this.m_menuNavigationLastDoc_Click);
 			this.m_menuNavigationLastDoc.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand04
+			// m_menuGoToSepBeforeMarkers
 			// 
-			this.menuCommand04.Name = "menuCommand04";
-			resources.ApplyResources(this.menuCommand04, "menuCommand04");
+			this.m_menuGoToSepBeforeMarkers.Name = "m_menuGoToSepBeforeMarkers";
+			resources.ApplyResources(this.m_menuGoToSepBeforeMarkers, "m_menuGoToSepBeforeMarkers");
 			// 
 			// m_menuNavigationPrevBookmark
 			// 
@@ -1132,13 +1132,13 @@ namespace Nordaza.Scan.App
             this.m_menuViewApplicationToolbar,
             this.m_menuViewNavigationToolbar,
             this.m_menuViewSepAfterViewItems,
-            this.menuCommand10,
+            this.m_menuViewSepBeforeLockGUI,
             this.m_menuViewLockGUI,
             this.m_menuViewResetLayout,
-            this.menuCommand06,
+            this.m_menuViewSepBeforeZoom,
             this.m_menuZoomIn,
             this.m_menuZoomOut,
-            this.menuCommand07,
+            this.m_menuViewSepBeforeFit,
             this.m_menuViewFitToWindow,
             this.m_menuViewFitToWidth,
             this.m_menuViewFitToHeight,
@@ -1188,10 +1188,10 @@ namespace Nordaza.Scan.App
 			this.m_menuViewSepAfterViewItems.Name = "m_menuViewSepAfterViewItems";
 			resources.ApplyResources(this.m_menuViewSepAfterViewItems, "m_menuViewSepAfterViewItems");
 			// 
-			// menuCommand10
+			// m_menuViewSepBeforeLockGUI
 			// 
-			this.menuCommand10.Name = "menuCommand10";
-			resources.ApplyResources(this.menuCommand10, "menuCommand10");
+			this.m_menuViewSepBeforeLockGUI.Name = "m_menuViewSepBeforeLockGUI";
+			resources.ApplyResources(this.m_menuViewSepBeforeLockGUI, "m_menuViewSepBeforeLockGUI");
 			// 
 			// m_menuViewLockGUI
 			// 
@@ -1207,10 +1207,10 @@ namespace Nordaza.Scan.App
 			this.m_menuViewResetLayout.Click += new System.EventHandler(this.m_menuViewResetLayout_Click);
 			this.m_menuViewResetLayout.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand06
+			// m_menuViewSepBeforeZoom
 			// 
-			this.menuCommand06.Name = "menuCommand06";
-			resources.ApplyResources(this.menuCommand06, "menuCommand06");
+			this.m_menuViewSepBeforeZoom.Name = "m_menuViewSepBeforeZoom";
+			resources.ApplyResources(this.m_menuViewSepBeforeZoom, "m_menuViewSepBeforeZoom");
 			// 
 			// m_menuZoomIn
 			// 
@@ -1226,10 +1226,10 @@ namespace Nordaza.Scan.App
 			this.m_menuZoomOut.Click += new System.EventHandler(this.m_menuZoomOut_Click);
 			this.m_menuZoomOut.MouseLeave += new System.EventHandler(this.m_menu_DeSelected);
 			// 
-			// menuCommand07
+			// m_menuViewSepBeforeFit
 			// 
-			this.menuCommand07.Name = "menuCommand07";
-			resources.ApplyResources(this.menuCommand07, "menuCommand07");
+			this.m_menuViewSepBeforeFit.Name = "m_menuViewSepBeforeFit";
+			resources.ApplyResources(this.m_menuViewSepBeforeFit, "m_menuViewSepBeforeFit");
 			// 
 			// m_menuViewFitToWindow
 			// 

@@ -90,36 +90,36 @@ namespace Nordaza.Scan.App
         private ToolStripSeparator toolStripSeparator1;
         private ToolStripMenuItem m_menuFilePrintSetup;
         private ToolStripMenuItem m_menuFilePrint;
-        private ToolStripSeparator menuCommand05;
+        private ToolStripSeparator m_menuFileSepBeforeImport;
         private ToolStripMenuItem m_menuFileImport;
         private ToolStripSeparator toolStripSeparator12;
         private ToolStripMenuItem m_menuFileExit;
         private ToolStripMenuItem m_menuEdit;
         private ToolStripMenuItem m_menuEditUndo;
         private ToolStripMenuItem m_menuEditRedo;
-        private ToolStripSeparator menuCommand16;
+        private ToolStripSeparator m_menuEditSepBeforeCut;
         private ToolStripMenuItem m_menuEditCut;
         private ToolStripMenuItem m_menuEditCopy;
         private ToolStripMenuItem m_menuEditPaste;
-        private ToolStripSeparator menuCommand20;
+        private ToolStripSeparator m_menuEditSepBeforeSelect;
         private ToolStripMenuItem m_menuEditSelectAll;
         private ToolStripMenuItem m_menuEditInvert;
         private ToolStripMenuItem m_menuEditSelectMarked;
-        private ToolStripSeparator menuCommand01;
+        private ToolStripSeparator m_menuEditSepBeforeGoTo;
         private ToolStripMenuItem m_menuGoTo;
         private ToolStripMenuItem m_menuNavigationPrevPageWrap;
         private ToolStripMenuItem m_menuNavigationNextPageWrap;
-        private ToolStripSeparator menuCommand02;
+        private ToolStripSeparator m_menuGoToSepBeforePages;
         private ToolStripMenuItem m_menuNavigationFirstPage;
         private ToolStripMenuItem m_menuNavigationPrevPage;
         private ToolStripMenuItem m_menuNavigationNextPage;
         private ToolStripMenuItem m_menuNavigationLastPage;
-        private ToolStripSeparator menuCommand03;
+        private ToolStripSeparator m_menuGoToSepBeforeDocuments;
         private ToolStripMenuItem m_menuNavigationFirstDoc;
         private ToolStripMenuItem m_menuNavigationPrevDoc1StPage;
         private ToolStripMenuItem m_menuNavigationNextDoc1StPage;
         private ToolStripMenuItem m_menuNavigationLastDoc;
-        private ToolStripSeparator menuCommand04;
+        private ToolStripSeparator m_menuGoToSepBeforeMarkers;
         private ToolStripMenuItem m_menuNavigationPrevBookmark;
         private ToolStripMenuItem m_menuNavigationNextBookmark;
         private ToolStripMenuItem m_menuNavigationPrevDeleteMarker;
@@ -133,13 +133,13 @@ namespace Nordaza.Scan.App
         private ToolStripMenuItem m_menuViewApplicationToolbar;
         private ToolStripMenuItem m_menuViewNavigationToolbar;
         private ToolStripSeparator m_menuViewSepAfterViewItems;
-        private ToolStripSeparator menuCommand10;
+        private ToolStripSeparator m_menuViewSepBeforeLockGUI;
         private ToolStripMenuItem m_menuViewLockGUI;
         private ToolStripMenuItem m_menuViewResetLayout;
-        private ToolStripSeparator menuCommand06;
+        private ToolStripSeparator m_menuViewSepBeforeZoom;
         private ToolStripMenuItem m_menuZoomIn;
         private ToolStripMenuItem m_menuZoomOut;
-        private ToolStripSeparator menuCommand07;
+        private ToolStripSeparator m_menuViewSepBeforeFit;
         private ToolStripMenuItem m_menuViewFitToWindow;
         private ToolStripMenuItem m_menuViewFitToWidth;
         private ToolStripMenuItem m_menuViewFitToHeight;
@@ -446,9 +446,8 @@ namespace Nordaza.Scan.App
                 // The view's own items go above m_menuViewSepAfterViewItems, each with the Tag of
                 // its view item (m_menuView_DropDownOpening matches them by Tag).
                 int index = m_menuView.DropDownItems.IndexOf(m_menuViewSepAfterViewItems);
-                foreach (MenuItem viewItem in viewWindow.ViewMenuItems)
+                foreach (MenuItem source in viewWindow.ViewMenuItems)
                 {
-                    MenuItem source = viewItem;
                     ToolStripMenuItem item = new ToolStripMenuItem(source.Text);
                     item.Tag = source.Tag;
                     item.Checked = source.Checked;
