@@ -79,7 +79,6 @@ namespace Nordaza.Scan.Tests
 			return path;
 		}
 
-		// Job 1
 		[Fact]
 		public void StartShowsTheBrowseScreenWithTheBatchOfTheLastSession()
 		{
@@ -98,7 +97,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal("Document: 1/2", m_app.Status("m_statusDocs"));
 		}
 
-		// Job 2 (scan screen)
 		[Fact]
 		public void ScanOnTheScanScreenMakesADocumentAndWarnsOfTheBlankPage()
 		{
@@ -118,7 +116,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal("Scanned: 3", m_app.Status("m_statusScanned"));
 		}
 
-		// Job 3
 		[Fact]
 		public void ConfigureScannerNeedsItsRightAndItsScanAnswerScansFromTheChosenFeeder()
 		{
@@ -143,7 +140,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(feeder, m_app.Subprofile("Input", "scanner").GetString("FeederFolder"));
 		}
 
-		// Job 4 and the selection after Rescan > Insert
 		[Fact]
 		public void RescanReplacesTheSelectedPageAndInsertPutsNewPagesBeforeTheSelectionAndSelectsThem()
 		{
@@ -165,7 +161,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(new[] { 40, 41 }, m_app.SelectedWidths());
 		}
 
-		// Job 5
 		[Fact]
 		public void ImportMakesANewDocumentOfTheChosenFilesAndSelectsIt()
 		{
@@ -200,7 +195,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(50, browse.Selection.FocusedPage.Image.Data.Width);
 		}
 
-		// Job 6
 		[Fact]
 		public void UndoAndRedoTakeBackAndRepeatAChangeOfTheBatch()
 		{
@@ -217,7 +211,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(new[] { 11 }, Widths(doc));
 		}
 
-		// Job 7
 		[Fact]
 		public void CopiedAndCutPagesArePastedAfterTheFocusedPage()
 		{
@@ -240,7 +233,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(new[] { 20, 11 }, Widths(b));
 		}
 
-		// Job 8
 		[Fact]
 		public void SelectAllInvertAndSelectMarked()
 		{
@@ -268,7 +260,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(new[] { 11 }, m_app.SelectedWidths());
 		}
 
-		// Job 9
 		[Fact]
 		public void NavigationMovesBetweenPagesDocumentsAndMarkers()
 		{
@@ -289,7 +280,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(new[] { 12 }, m_app.SelectedWidths());
 		}
 
-		// Job 10
 		[Fact]
 		public void ZoomCommandsScaleThePageUntilTheScaleIsLocked()
 		{
@@ -309,7 +299,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(percent, image.ZoomPercent);
 		}
 
-		// Job 11 and the toolbar state round trip
 		[Fact]
 		public void ToolbarsAndLayoutAreSavedAtExitAndBackAtTheNextStart()
 		{
@@ -363,7 +352,6 @@ namespace Nordaza.Scan.Tests
 			Assert.DoesNotContain(strips, a => strips.Any(b => a != b && a.Bounds.IntersectsWith(b.Bounds)));
 		}
 
-		// Job 11: layout to a file, reset layout
 		[Fact]
 		public void LayoutIsSavedToAFileAndResetToTheShippedOne()
 		{
@@ -381,7 +369,6 @@ namespace Nordaza.Scan.Tests
 			Assert.True(m_app.MenuItem("m_menuView", "Document tree").Checked);
 		}
 
-		// Job 12: an operation from the Page menu on its screen; leaving asks
 		[Fact]
 		public void PageOperationRunsOnItsScreenAndLeavingAsksFirst()
 		{
@@ -403,7 +390,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(new[] { 40, 40 }, Widths(doc));
 		}
 
-		// Job 12: an operation from the view's context menu
 		[Fact]
 		public void DocumentOperationOfTheContextMenuSplitsTheDocument()
 		{
@@ -438,7 +424,6 @@ namespace Nordaza.Scan.Tests
 			Assert.False(doc.PageAt(0).IsInGroup("marker:quality"));
 		}
 
-		// Job 13
 		[Fact]
 		public void ExportWaitsForTheRequiredIndexValueAndArchivesTheValuesTyped()
 		{
@@ -468,7 +453,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Contains(">4711</Field>", index);
 		}
 
-		// Job 14
 		[Fact]
 		public void ExportAllIsConfirmedRunsOnTheReleaseScreenAndArchivesEveryDocument()
 		{
@@ -532,7 +516,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(new[] { 20 }, Widths(Doc(0)));
 		}
 
-		// Job 15
 		[Fact]
 		public void PrintSetupKeepsItsChoicesOrPrintSaysThereIsNoPrinter()
 		{
@@ -557,7 +540,6 @@ namespace Nordaza.Scan.Tests
 			Assert.True(m_app.Config.GetSubNode("PrinterSettings").GetValueNames().Length > 0);
 		}
 
-		// Job 16
 		[Fact]
 		public void SharedConfigurationIsWrittenForAllUsersAndANewerOneIsTakenAtStart()
 		{
@@ -578,7 +560,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal(2, m_app.Globals.ProcessingCore.GetProfiles().Count);
 		}
 
-		// Job 17
 		[Fact]
 		public void ConfigurationExportedToAFileIsImportedBack()
 		{
@@ -604,7 +585,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Contains("invoices", m_app.Config.GetSubNode("Groups").GetSubNodeNames().Select(n => n.ToLowerInvariant()));
 		}
 
-		// Job 18
 		[Fact]
 		public void ChosenProfileDrivesScanAndExport()
 		{
@@ -635,7 +615,6 @@ namespace Nordaza.Scan.Tests
 			Assert.Equal("default", m_app.Globals.GeneralSettings.CurrentProfile);
 		}
 
-		// Job 19
 		[Fact]
 		public void ClosingTheWindowSavesBatchViewToolbarsAndSettings()
 		{
@@ -670,7 +649,6 @@ namespace Nordaza.Scan.Tests
 			Assert.True(m_app.Manager.IsDisposed);
 		}
 
-		// Job 20
 		[Fact]
 		public void MenuShortcutsWorkAndAreOffWhileScanning()
 		{
