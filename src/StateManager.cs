@@ -706,6 +706,10 @@ namespace Nordaza.Scan.App
             // positions are not wrapped or squeezed by the current panel width; the finally block
             // puts the old width back.
             panel.Width = 10000;
+            // Mono gives a docked panel that sizes itself the height of its shown strips flowed as
+            // one line, whatever their rows; without AutoSize the panel keeps the height of its rows.
+            if (s_joinAppends)
+                panel.AutoSize = false;
 
 
 

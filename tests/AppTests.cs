@@ -339,17 +339,26 @@ namespace Nordaza.Scan.Tests
 			// Shown again, the Page toolbar is back in its place: the shipped rows and order, no overlap.
 			m_app.Click("m_menuViewPageToolbar");
 			AssertShippedToolbarRows(browse);
+
+			// Hidden at exit, the Main toolbar leaves the others short enough for one line: at the next
+			// start the second row still lies inside the top panel.
+			m_app.Click("m_menuViewMainToolbar");
+			m_app.Click("m_menuFileExit");
+			AssertShippedToolbarRows(m_app.Start());
 		}
 
 		private static void AssertShippedToolbarRows(StateBrowseDocuments browse)
 		{
 			Pump();
-			ToolStrip[] strips = Field<ToolStripContainer>(browse, "toolStripContainer1").TopToolStripPanel.Controls.OfType<ToolStrip>()
+			ToolStripPanel panel = Field<ToolStripContainer>(browse, "toolStripContainer1").TopToolStripPanel;
+			ToolStrip[] strips = panel.Controls.OfType<ToolStrip>().Where(s => s.Visible)
 				.OrderBy(s => s.Top).ThenBy(s => s.Left).ToArray();
 			int[] tops = strips.Select(s => s.Top).Distinct().ToArray();
-			Assert.Equal(new[] { "toolStripMain 0", "toolStripGlobal 0", "toolStripPage 1", "toolStripDocument 1", "toolStripNavigation 1" },
+			string[] shipped = { "toolStripMain 0", "toolStripGlobal 0", "toolStripPage 1", "toolStripDocument 1", "toolStripNavigation 1" };
+			Assert.Equal(shipped.Where(n => strips.Any(s => n.StartsWith(s.Name + " "))),
 				strips.Select(s => s.Name + " " + Array.IndexOf(tops, s.Top)));
 			Assert.DoesNotContain(strips, a => strips.Any(b => a != b && a.Bounds.IntersectsWith(b.Bounds)));
+			Assert.All(strips, s => Assert.True(panel.ClientRectangle.Contains(s.Bounds), s.Name));
 		}
 
 		[Fact]
